@@ -1,0 +1,12 @@
+using System.Xml.Serialization;
+
+namespace BelviLix.Plugins.Models.Ventilation
+{
+    /// <summary>
+    /// Has the same data as AirDevice and differs only in its XML root name.
+    /// </summary>
+    [XmlRoot("fire_damper")]
+    public class FireDamper : AirDevice
+    {
+    }
+}
