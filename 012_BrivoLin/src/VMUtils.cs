@@ -69,7 +69,7 @@ namespace BrivoLin
 
         public interface ICloseableVM
         {
-            WPFAPI.Utils.RelayCommand CloseCommand { get; }
+            BrivoLin.Utils.RelayCommand CloseCommand { get; }
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace BrivoLin.Message
 {
-    public class InUseStateMessage<T> : MessageBase where T : WPFAPI.ViewModels.VMBase
+    public class InUseStateMessage<T> : MessageBase where T : BrivoLin.ViewModels.VMBase
     {
         public InUseStateMessage(Object s, bool inUse) : base(s)
         {

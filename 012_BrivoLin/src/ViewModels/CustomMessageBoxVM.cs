@@ -389,7 +389,7 @@ namespace BrivoLin.ViewModels
     {
       // Setting IsOpen to false after DialogResult lets whoever watches IsOpen read the chosen
       // result when the dialog closes.
-      DialogResult = MessageBoxResult.No;
+      DialogResult = (int)MessageBoxResult.No;
       IsOpen = false;
     }
 
@@ -419,7 +419,7 @@ namespace BrivoLin.ViewModels
     protected virtual void ExecuteYesCloseCommand ()
     {
       // Same order as the No handler: result first, then close.
-      DialogResult = MessageBoxResult.Yes;
+      DialogResult = (int)MessageBoxResult.Yes;
       IsOpen = false;
     }
 

@@ -45,6 +45,18 @@ namespace BrivoLin.Views.Utils
         }
     }
 
+    [StructLayout(LayoutKind.Sequential)]
+    [Serializable]
+    public struct WINDOWPLACEMENT
+    {
+        public int length;
+        public int flags;
+        public int showCmd;
+        public POINT minPosition;
+        public POINT maxPosition;
+        public RECT normalPosition;
+    }
+
     public static class WindowPosition
     {
         /// <summary>
