@@ -278,9 +278,10 @@ namespace BrivoLin.ViewModels
                 }
 
                 // The getter's result is cached, so later reads of this name return the stored
-                // value rather than calling the getter again.
+                // value rather than calling the getter again. A VM property's getter has already
+                // stored its default under this name, so the entry is set, not added.
                 val = descriptor.GetValue(this);
-                propertyValues.Add(propertyName, val);
+                propertyValues[propertyName] = val;
             }
             return val;
         }
