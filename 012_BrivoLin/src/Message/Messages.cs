@@ -209,8 +209,8 @@ namespace BrivoLin.Message
                 return 0;
 
             // Sums the argument hash codes, so the same types in a different order give the same
-            // hash; Equals still checks the order.
-            return list.Sum(g => g.GetHashCode());
+            // hash; Equals still checks the order. The sum wraps around instead of overflowing.
+            return list.Aggregate(0, (sum, g) => unchecked(sum + g.GetHashCode()));
         }
 
         public bool EqualsWithTypes(IMessageTarget x, Type[] types)
