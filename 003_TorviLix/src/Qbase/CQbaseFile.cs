@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Security;
@@ -475,6 +476,352 @@ public class CQbaseFile : IDisposable
         // -15 is what the caller gets when no native object exists. It must not clash with codes
         // the native side reports.
         if (NativeHandle != null) { return (Int16)SafeNativeMethods.CQbase_getLastError(NativeHandle); } else { return (Int16)(-15); }
+    }
+
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::openDatabase()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool openDatabase(string ddqFile, string qpdFile)
+    {
+        return openDatabase(ddqFile, qpdFile, false);
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::openDatabase()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool openDatabase(string ddqFile, string qpdFile, [MarshalAs(UnmanagedType.U1)] bool create)
+    {
+        // With create set a new, empty database file replaces any file of that name.
+        if (NativeHandle != null && ddqFile != null && qpdFile != null) {
+            fixed (char* ddq = ddqFile, qpd = qpdFile) {
+                return SafeNativeMethods.CQbase_openDatabase(NativeHandle, ddq, qpd, create);
+            }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::writeStreamBuffer()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool writeStreamBuffer(ref MemoryStream ms)
+    {
+        // The whole database file is written to the stream, which is rewound afterwards.
+        if (ms == null) { ms = new MemoryStream(); } else { ms.SetLength(0); }
+        if (NativeHandle != null) {
+            CQbStreamBuffer* sb = SafeNativeMethods.CQbase_writeStreamBuffer(NativeHandle);
+            if (sb != null && Module1.pf(sb) > 0 && Module1.iw(ref ms, Module1.ph(sb), Module1.pf(sb), true)) {
+                ms.Seek(0, SeekOrigin.Begin);
+                return true;
+            }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::setFilter()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool setFilter(Int16 attId, string op, string value)
+    {
+        // Filters add up until resetFilters; an empty operator sets no condition.
+        if (NativeHandle != null) {
+            fixed (char* o = op ?? string.Empty, v = value ?? string.Empty) {
+                return SafeNativeMethods.CQbase_setFilter(NativeHandle, attId, o, v);
+            }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::fetchFirstMember()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool fetchFirstMember(uint classId)
+    {
+        if (NativeHandle != null) { return SafeNativeMethods.CQbase_fetchFirstMember(NativeHandle, classId); } else { return false; }
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::fetchEqualRec()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool fetchEqualRec(uint classId, string objId)
+    {
+        if (NativeHandle != null && objId != null) {
+            fixed (char* id = objId) { return SafeNativeMethods.CQbase_fetchEqualRec(NativeHandle, classId, id); }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::createRec()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool createRec(uint classId, string objId)
+    {
+        // The new record becomes the current one; saveRec stores it.
+        if (NativeHandle != null && objId != null) {
+            fixed (char* id = objId) { return SafeNativeMethods.CQbase_createRec(NativeHandle, classId, id); }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::deleteRec()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool deleteRec(uint classId, string objId)
+    {
+        // The record is removed by the next saveRec.
+        if (NativeHandle != null && objId != null) {
+            fixed (char* id = objId) { return SafeNativeMethods.CQbase_deleteRec(NativeHandle, classId, id); }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::getObjId()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool getObjId(ref string objId)
+    {
+        char* id = null;
+        if (NativeHandle != null && SafeNativeMethods.CQbase_getObjId(NativeHandle, &id)) {
+            objId = new string(id);
+            return true;
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::getClassId()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool getClassId(ref uint classId)
+    {
+        uint id = 0;
+        if (NativeHandle != null && SafeNativeMethods.CQbase_getClassId(NativeHandle, &id)) {
+            classId = id;
+            return true;
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::setObjId()
+    */
+    [return: MarshalAs(UnmanagedType.U1)] public unsafe bool setObjId (string objId)
+    {
+        if (NativeHandle != null && objId != null) {
+            fixed (char* id = objId) { return SafeNativeMethods.CQbase_setObjIdStr(NativeHandle, id); }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::setStr()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool setStr (Int16 attId, string str)
+    {
+        if (NativeHandle != null && str != null) {
+            fixed (char* s = str) { return SafeNativeMethods.CQbase_setStr(NativeHandle, attId, s); }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::getStr()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool getStr (Int16 attId, ref string str)
+    {
+        if (NativeHandle != null) {
+            char* s = SafeNativeMethods.CQbase_getStr(NativeHandle, attId);
+            if (s != null) {
+                str = new string(s);
+                return true;
+            }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::setStrArray()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool setStrArray (Int16 attId, string[] strArr)
+    {
+        if (NativeHandle == null || strArr == null) { return false; }
+        bool stat = SafeNativeMethods.CQbase_setStrArray(NativeHandle, attId, strArr.Length);
+        for (int i = 0; stat && i < strArr.Length; ++i) {
+            fixed (char* s = strArr[i] ?? string.Empty) { stat = SafeNativeMethods.CQbase_setStrArrayItem(NativeHandle, attId, i, s); }
+        }
+        return stat;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::getStrArray()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool getStrArray (Int16 attId, ref string[] strArr)
+    {
+        if (NativeHandle != null) {
+            Qutil.CWszArray* arr = SafeNativeMethods.CQbase_getStrArray(NativeHandle, attId);
+            if (arr != null) {
+                Module1.ReadWideStrings(arr, ref strArr);
+                Module1.delete((void*)arr);
+                return true;
+            }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::getShort()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool getShort (Int16 attId, ref Int16 hd)
+    {
+        Int16 val = 0;
+        if (NativeHandle != null && SafeNativeMethods.CQbase_getShort(NativeHandle, attId, &val)) {
+            hd = val;
+            return true;
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::getStruct()
+    */
+    public unsafe object getStruct (Int16 attId, Type type)
+    {
+        // Null when the attribute is missing or holds no struct.
+        if (NativeHandle != null && type != null) {
+            void* ptr = SafeNativeMethods.CQbase_getStruct(NativeHandle, attId, Marshal.SizeOf(type));
+            if (ptr != null) {
+                object obj = Marshal.PtrToStructure(new IntPtr(ptr), type);
+                SafeNativeMethods.free(ptr);
+                return obj;
+            }
+        }
+        return null;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::setStructArray()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool setStructArray (Int16 attId, Array arr)
+    {
+        if (NativeHandle == null || arr == null) { return false; }
+        bool stat = SafeNativeMethods.CQbase_setStructArray(NativeHandle, attId, arr.Length);
+        for (int i = 0; stat && i < arr.Length; ++i) {
+            object obj = arr.GetValue(i);
+            int size = Marshal.SizeOf(obj);
+            void* ptr = SafeNativeMethods.malloc((ulong)size);
+            if (ptr == null) { return false; }
+            Marshal.StructureToPtr(obj, new IntPtr(ptr), false);
+            stat = SafeNativeMethods.CQbase_setStructArrayItem(NativeHandle, attId, i, ptr, size);
+            SafeNativeMethods.free(ptr);
+        }
+        return stat;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::getStructArray()
+    */
+    public unsafe Array getStructArray (Int16 attId, Type type)
+    {
+        // Null when the attribute is missing or holds no struct array.
+        if (NativeHandle == null || type == null) { return null; }
+        int cnt = SafeNativeMethods.CQbase_getStructArrayCount(NativeHandle, attId);
+        if (cnt < 0) { return null; }
+        Array arr = Array.CreateInstance(type, cnt);
+        for (int i = 0; i < cnt; ++i) {
+            void* ptr = SafeNativeMethods.CQbase_getStructArrayItem(NativeHandle, attId, i, Marshal.SizeOf(type));
+            if (ptr == null) { return null; }
+            arr.SetValue(Marshal.PtrToStructure(new IntPtr(ptr), type), i);
+            SafeNativeMethods.free(ptr);
+        }
+        return arr;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::setAttachment()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool setAttachment(MemoryStream ms)
+    {
+        if (NativeHandle != null && ms != null) {
+            byte[] data = ms.ToArray();
+            fixed (byte* p = data) { return SafeNativeMethods.CQbase_setAttachment(NativeHandle, p, data.Length); }
+        }
+        return false;
+    }
+
+    //MARSHALING METHODS ====================================================================
+    //
+    /*!
+        Method: CQbaseFile::getAttachment()
+    */
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool getAttachment(ref MemoryStream ms)
+    {
+        // The stream is emptied first and rewound after a successful read.
+        if (ms == null) { ms = new MemoryStream(); } else { ms.SetLength(0); }
+        if (NativeHandle != null) {
+            CQbStreamBuffer* sb = SafeNativeMethods.CQbase_getAttachment(NativeHandle);
+            if (sb != null && Module1.iw(ref ms, Module1.ph(sb), Module1.pf(sb), true)) {
+                ms.Seek(0, SeekOrigin.Begin);
+                return true;
+            }
+        }
+        return false;
     }
 
 

@@ -1632,7 +1632,7 @@ namespace Qmodel
 			{
 				// Corner counts are reported only for polygon profiles; any other type reads 0
 				// whatever was stored with setNmbOfCorners.
-				return (m_typeId==(sbyte)profileTypeId.ptyIdPolygon) ? m_nPolygonCorners : (short)0;
+				return (m_typeId==(sbyte)profileTypeId.prPolygon) ? m_nPolygonCorners : (short)0;
 			}
 		}
 
@@ -1646,7 +1646,7 @@ namespace Qmodel
 			{
 				// For circle and polygon profiles the radius is the parameter value of the first
 				// point; with no points it is 0.
-				if (m_typeId==(sbyte)profileTypeId.ptyIdCircle || m_typeId==(sbyte)profileTypeId.ptyIdPolygon) {
+				if (m_typeId==(sbyte)profileTypeId.prCircle || m_typeId==(sbyte)profileTypeId.prPolygon) {
 					CProfilePoint[] profPts= pointArray;
 					if (profPts.Length>0) {
 						return profPts[0].parameterValue;
@@ -1678,7 +1678,7 @@ namespace Qmodel
 			{
 				// For rectangle profiles the first point's parameter holds the x value and the
 				// second point's the y value; missing points read 0.
-				if (m_typeId==(sbyte)profileTypeId.ptyIdRectangle) {
+				if (m_typeId==(sbyte)profileTypeId.prRectangle) {
 					CProfilePoint[] profPts= pointArray;
 					if (profPts.Length>0) {
 						return profPts[0].parameterValue;
@@ -1696,7 +1696,7 @@ namespace Qmodel
 		{
 			get 
 			{
-				if (m_typeId==(sbyte)profileTypeId.ptyIdRectangle) {
+				if (m_typeId==(sbyte)profileTypeId.prRectangle) {
 					CProfilePoint[] profPts= pointArray;
 					if (profPts.Length>1) {
 						return profPts[1].parameterValue;
@@ -1782,7 +1782,7 @@ namespace Qmodel
 		{
 			get
 			{
-				return m_typeId == (sbyte)profileTypeId.ptyIdCircle;
+				return m_typeId == (sbyte)profileTypeId.prCircle;
 			}
 		}
 		
@@ -1796,7 +1796,7 @@ namespace Qmodel
 		{
 			get
 			{
-				return m_typeId == (sbyte)profileTypeId.ptyIdPolygon;
+				return m_typeId == (sbyte)profileTypeId.prPolygon;
 			}
 		}
 		
@@ -1810,7 +1810,7 @@ namespace Qmodel
 		{
 			get
 			{
-				return m_typeId == (sbyte)profileTypeId.ptyIdRectangle;
+				return m_typeId == (sbyte)profileTypeId.prRectangle;
 			}
 		}
 		
@@ -1822,7 +1822,7 @@ namespace Qmodel
 		{
 			get
 			{
-				return m_typeId == (sbyte)profileTypeId.ptyIdPointSequence;
+				return m_typeId == (sbyte)profileTypeId.prCurve;
 			}
 		}
 		

@@ -78,7 +78,7 @@ public class CSolid : IDisposable
     public void reset()
     {
         m_id = 0;
-        m_sotyId = (sbyte)solidTypeId.solidTypeUnknown;
+        m_sotyId = (sbyte)solidTypeId.solidUnknown;
         m_materialId = 0;
         m_isVoidCutter = false;
         m_pathId = 0;
@@ -199,7 +199,7 @@ public class CSolid : IDisposable
         get 
         { 
             int[] pIds = m_profileIds;
-            return ( m_sotyId == (sbyte) solidTypeId.solidTypeBlend 
+            return ( m_sotyId == (sbyte) solidTypeId.solidBlend 
                      && pIds != null && pIds.Length > 1 ) ? pIds[1] : 0;
         }
     }
@@ -217,7 +217,7 @@ public class CSolid : IDisposable
         get 
         { 
             int[] hIds = null;
-            if ( m_sotyId == (sbyte)solidTypeId.solidTypeExtrusion 
+            if ( m_sotyId == (sbyte)solidTypeId.solidExtrusion 
                     && m_profileIds != null && m_profileIds.Length > 1 )
             {
                 // Builds a new array instead of returning a slice of m_profileIds, so a caller
