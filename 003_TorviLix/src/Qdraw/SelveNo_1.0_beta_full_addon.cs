@@ -319,6 +319,116 @@ namespace Qdraw
 		}
 
 		/// <summary>
+		/// Writes the model's nodes to the stream, 28 bytes a node.
+		/// </summary>
+		/// <param name="ms">The stream; emptied first, or created when null.</param>
+		/// <returns>
+		/// <c>true</c> if the model had nodes to write, <c>false</c> otherwise.
+		/// </returns>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool getGmModel(ref MemoryStream ms)
+		{
+			CGmModel* gm;
+			CQbStreamBuffer* sb;
+			if (ms != null) {
+				ms.SetLength(0);
+			}
+			else {
+				ms= new MemoryStream();
+			}
+			gm= nativeModelHandle;
+			if (gm != null) {
+				sb= Module1.GetGmModelStream(gm);
+				if (Module1.pf(sb)>0 && Module1.iw(ref ms, Module1.ph(sb), Module1.pf(sb), true)) {
+					ms.Seek(0, SeekOrigin.Begin);
+					return true;
+				}
+			}
+			return false;
+		}
+		/// <summary>
+		/// Adds a surface colour, used by the faces added after it.
+		/// </summary>
+		/// <param name="colorId">The colour id.</param>
+		/// <param name="r">The red part, 0 to 255.</param>
+		/// <param name="g">The green part.</param>
+		/// <param name="b">The blue part.</param>
+		public unsafe void addSurfaceColor(int colorId, int r, int g, int b)
+		{
+			CGmModel* gm;
+			gm= nativeModelHandle;
+			if (gm != null) {
+				Module1.AddGmModelSurfaceColor(gm, colorId, r, g, b);
+			}
+		}
+		/// <summary>
+		/// Moves and rotates the model so that the frame (origin, x axis, z axis) given first
+		/// lands on the frame given second.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool moveAndRotate(C3dPoint fromOrigin, C3dVector fromX, C3dVector fromZ, C3dPoint toOrigin, C3dVector toX, C3dVector toZ)
+		{
+			CGmModel* gm;
+			gm= nativeModelHandle;
+			if (gm != null && fromOrigin != null && fromX != null && fromZ != null && toOrigin != null && toX != null && toZ != null) {
+				double* from= stackalloc double[9] { fromOrigin.x, fromOrigin.y, fromOrigin.z, fromX.dx, fromX.dy, fromX.dz, fromZ.dx, fromZ.dy, fromZ.dz };
+				double* to= stackalloc double[9] { toOrigin.x, toOrigin.y, toOrigin.z, toX.dx, toX.dy, toX.dz, toZ.dx, toZ.dy, toZ.dz };
+				return Module1.MoveAndRotateGmModel(gm, from, to);
+			}
+			return false;
+		}
+		/// <summary>
+		/// Adds a polyline through the points.
+		/// </summary>
+		/// <param name="points">The points.</param>
+		/// <param name="pen">The pen.</param>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool addPolyLine(C3dPoint[] points, int pen)
+		{
+			return addPoints(points, pen, false);
+		}
+		/// <summary>
+		/// Adds a face with the points as its corners.
+		/// </summary>
+		/// <param name="points">The corners.</param>
+		/// <param name="pen">The pen.</param>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool addPolyFace(C3dPoint[] points, int pen)
+		{
+			return addPoints(points, pen, true);
+		}
+		/// <summary>
+		/// Adds a circular face (a ring from the inner to the outer radius).
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool addCircularFace(C3dPoint center, C3dVector normal, double innerRadius, double outerRadius, int pen)
+		{
+			CGmModel* gm;
+			gm= nativeModelHandle;
+			if (gm != null && center != null && normal != null) {
+				return Module1.AddGmModelCircularFace(gm, center.x, center.y, center.z, normal.dx, normal.dy, normal.dz, innerRadius, outerRadius, pen);
+			}
+			return false;
+		}
+		private unsafe bool addPoints(C3dPoint[] points, int pen, [MarshalAs(UnmanagedType.U1)] bool face)
+		{
+			CGmModel* gm;
+			gm= nativeModelHandle;
+			// A line needs two points; an empty or null array adds nothing.
+			if (gm == null || points == null || points.Length < 2) {
+				return false;
+			}
+			double[] xyz= new double[points.Length*3];
+			for (int i= 0; i<points.Length; ++i) {
+				xyz[3*i]= points[i].x;
+				xyz[3*i+1]= points[i].y;
+				xyz[3*i+2]= points[i].z;
+			}
+			fixed (double* p= xyz) {
+				return face ? Module1.AddGmModelPolyFace(gm, p, points.Length, pen) : Module1.AddGmModelPolyLine(gm, p, points.Length, pen);
+			}
+		}
+		/// <summary>
 		/// Returns the native model.
 		/// </summary>
 		/// <returns></returns>

@@ -6,7 +6,7 @@ using System.Windows.Media.Media3D;
 using System.Xml.Serialization;
 using static MagiDefines;
 using static System.Math;
-using static Utils;
+using static BelviLix.Plugins.Utils;
 
 namespace BelviLix.Plugins.Models.AHU
 {

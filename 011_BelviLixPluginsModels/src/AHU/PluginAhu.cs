@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using System.Xml.Serialization;
-using BelviLix.Plugins.Models.Relations;
 using ModelConverter;
 using Newtonsoft.Json;
 

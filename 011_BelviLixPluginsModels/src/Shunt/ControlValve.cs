@@ -65,11 +65,11 @@ namespace BelviLix.Plugins.Models.Shunt
         /// </summary>
         public bool ShouldSerializeDPMin_Pa()
         {
-            return Type == (short)ValveType.ControlValvePressureIndp;
+            return Type == (short)ValveType.PressureIndependent;
         }
         public bool ShouldSerializeDPMax_Pa()
         {
-            return Type == (short) ValveType.ControlValvePressureIndp;
+            return Type == (short) ValveType.PressureIndependent;
         }
 
         /// <summary>
@@ -77,11 +77,11 @@ namespace BelviLix.Plugins.Models.Shunt
         /// </summary>
         public bool ShouldSerializeKVSMin()
         {
-            return Type == (short)ValveType.ContolValveFlowIndp;
+            return Type == (short)ValveType.Adjustable;
         }
         public bool ShouldSerializeKVSMax()
         {
-            return Type == (short) ValveType.ContolValveFlowIndp;
+            return Type == (short) ValveType.Adjustable;
         }
     }
 }

@@ -387,8 +387,8 @@ namespace BelviLix.Plugins.Models.Shunt
         /// </summary>
         public bool IsControlAndBalancingValveShunt()
         {
-            return CValve.Type == (short)ControlValve.ValveType.ControlValve ||
-                CValve.Type == (short)ControlValve.ValveType.ControlAndBalancingValveFlowIndp;
+            return CValve.Type == (short)ControlValve.ValveType.ControlAndBalancing ||
+                CValve.Type == (short)ControlValve.ValveType.ControlAndBalancingXml;
         }
 
         /// <summary>

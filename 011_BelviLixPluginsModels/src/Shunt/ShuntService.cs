@@ -66,9 +66,9 @@ namespace BelviLix.Plugins.Models.Shunt
                 for (int i = 0; i < updatedShuntList_.Count; i++)
                 {
                     Shunt updatedShunt = updatedShuntList_[i];
-                    // Only shunts whose calculation is OK or has a circuit problem are updated;
-                    // the rest report NotUpdated.
-                    if (updatedShunt.CalcStatus == (int)Shunt.CalculationStatus.OK || updatedShunt.CalcStatus == (int)Shunt.CalculationStatus.CircuitProblem)
+                    // Only shunts whose calculation succeeded or ended with warnings (a circuit
+                    // problem) are updated; the rest report NotUpdated.
+                    if (updatedShunt.CalcStatus == (int)Shunt.CalcStatusValue.Success || updatedShunt.CalcStatus == (int)Shunt.CalcStatusValue.Warning)
                     {
                        // Throws if belviLixShuntList_ is shorter than updatedShuntList_; the empty
                        // catch swallows it and the rest stay Failure.
