@@ -7,6 +7,7 @@ using System.Reflection;
 using TorviLix;
 using Qbase;
 using Magiqpd;
+using partClassId = Magiqpd.partClassId;
 
 using BelviLix.Plugins.Models;
 using BelviLix.Plugins.Models.Ventilation;

@@ -58,7 +58,10 @@ internal static unsafe partial class Module1
     internal static void qd_gm_model_add(qd_handle_type* hqd, gm_model* model) { }
 
     // Server globals QpdSrv (8)
-    internal static bool ace() => false;
+    private static bool qpdSrvInitialized;
+
+    internal static bool QpdSrvInit(char* runLocation, char* dataLocation, char* userDataLocation) => qpdSrvInitialized = true;
+    internal static bool ace() => qpdSrvInitialized;
     internal static short acf(short value) => 0;
     internal static short aci() => 0;
     internal static void ack() { }

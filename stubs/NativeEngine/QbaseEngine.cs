@@ -60,13 +60,12 @@ internal sealed class QbRecordData
     public string ObjId = string.Empty;
     public SortedDictionary<short, QbValue> Attributes = new SortedDictionary<short, QbValue>();
     public byte[] Attachment;
-    public bool Deleted;
 
     public bool HasData => ObjId.Length > 0;
 
     public QbRecordData Clone()
     {
-        var copy = new QbRecordData { ClassId = ClassId, ObjId = ObjId, Attachment = (byte[])Attachment?.Clone(), Deleted = Deleted };
+        var copy = new QbRecordData { ClassId = ClassId, ObjId = ObjId, Attachment = (byte[])Attachment?.Clone() };
         foreach (var pair in Attributes)
             copy.Attributes[pair.Key] = pair.Value.Clone();
         return copy;
@@ -105,8 +104,11 @@ internal sealed class QbFilter
 
     public bool Matches(QbRecordData rec)
     {
+        // No operator sets no condition; "!" asks for records without the attribute.
         if (string.IsNullOrEmpty(Op))
             return true;
+        if (Op.Trim() == "!")
+            return !rec.Attributes.ContainsKey(AttId);
         string text = rec.Attributes.TryGetValue(AttId, out QbValue v) ? v.AsText() ?? string.Empty : string.Empty;
         int cmp = double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double x)
             && double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double y)
@@ -143,6 +145,7 @@ internal sealed class QbDatabase : IDisposable
     public int UpdateVersionId;
     public SortedDictionary<string, QbRecordData> Records = new SortedDictionary<string, QbRecordData>(StringComparer.Ordinal);
     public readonly List<QbFilter> Filters = new List<QbFilter>();
+    public readonly HashSet<string> PendingDeletes = new HashSet<string>();
     public QbRecordData Current;
     public short LastError;
     public int LockMode; // 0 none, 1 read, 2 update
@@ -207,6 +210,7 @@ internal sealed class QbDatabase : IDisposable
         QpdPath = null;
         Current = null;
         Filters.Clear();
+        PendingDeletes.Clear();
         Records = new SortedDictionary<string, QbRecordData>(StringComparer.Ordinal);
         return Ok();
     }
@@ -234,29 +238,31 @@ internal sealed class QbDatabase : IDisposable
     }
 
     /// <summary>
-    /// Stores the current record (or removes it when it was deleted) and writes the file.
+    /// Removes the records deleted since the last save, stores the current record (unless it is
+    /// one of them) and writes the file.
     /// </summary>
     public bool Save()
     {
         if (!IsOpen)
             return Fail(ErrNotOpen);
-        if (Current == null || !Current.HasData)
+        if ((Current == null || !Current.HasData) && PendingDeletes.Count == 0)
             return Fail(ErrNoRecord);
         lock (openFiles)
         {
             if (openFiles[QpdPath].Any(d => d != this && d.LockMode != 0))
                 return Fail(ErrLocked);
         }
-        string key = Key(Current.ClassId, Current.ObjId);
-        if (Current.Deleted)
+        foreach (string deleted in PendingDeletes)
+            Records.Remove(deleted);
+        if (Current != null && Current.HasData)
         {
-            Records.Remove(key);
-            Current = null;
+            string key = Key(Current.ClassId, Current.ObjId);
+            if (PendingDeletes.Contains(key))
+                Current = null;
+            else
+                Records[key] = Current.Clone();
         }
-        else
-        {
-            Records[key] = Current.Clone();
-        }
+        PendingDeletes.Clear();
         try
         {
             Write();
@@ -268,12 +274,18 @@ internal sealed class QbDatabase : IDisposable
         return Ok();
     }
 
+    /// <summary>
+    /// Makes a copy of rec the current record; a record not found leaves no current record.
+    /// </summary>
     public bool Fetch(QbRecordData rec)
     {
         if (!IsOpen)
             return Fail(ErrNotOpen);
         if (rec == null)
+        {
+            Current = null;
             return Fail(ErrNotFound);
+        }
         Current = rec.Clone();
         return Ok();
     }
@@ -611,14 +623,18 @@ internal static unsafe partial class SafeNativeMethods
     }
 
     /// <summary>
-    /// Makes the record the current one, marked for removal by the next save.
+    /// Marks the record for removal by the next save.
     /// </summary>
     internal static bool CQbase_deleteRec(CQbase* qb, uint classId, char* objId)
     {
-        if (!CQbase_fetchEqualRec(qb, classId, objId))
-            return false;
-        Db(qb).Current.Deleted = true;
-        return true;
+        QbDatabase db = Db(qb);
+        if (!db.IsOpen)
+            return db.Fail(QbDatabase.ErrNotOpen);
+        string key = QbDatabase.Key(classId, Str(objId));
+        if (!db.Records.ContainsKey(key))
+            return db.Fail(QbDatabase.ErrNotFound);
+        db.PendingDeletes.Add(key);
+        return db.Ok();
     }
 
     internal static bool CQbase_saveRec(CQbase* qb) => Db(qb).Save();
@@ -640,7 +656,6 @@ internal static unsafe partial class SafeNativeMethods
         if (!Rec(rec).HasData)
             return db.Fail(QbDatabase.ErrNoRecord);
         db.Current = Rec(rec).Clone();
-        db.Current.Deleted = false;
         return db.Ok();
     }
 
@@ -770,20 +785,21 @@ internal static unsafe partial class SafeNativeMethods
     }
 
     /// <summary>
-    /// The struct attribute's bytes in a block of at least size bytes, or null.
+    /// A struct attribute holds one or more records: the first of them, in a block of at least
+    /// size bytes, or null.
     /// </summary>
     internal static void* CQbase_getStruct(CQbase* qb, short attId, int size)
     {
-        QbDatabase db = Db(qb);
+        byte[][] items = StructItems(Db(qb), attId);
+        return items != null && items.Length > 0 ? Block(items[0], size) : null;
+    }
+
+    private static byte[][] StructItems(QbDatabase db, short attId)
+    {
         QbValue v = db.Attribute(attId);
-        if (v == null)
-            return null;
-        if (!(v.Value is byte[] bytes))
-        {
+        if (v != null && !(v.Value is byte[]) && !(v.Value is byte[][]))
             db.Fail(QbDatabase.ErrType);
-            return null;
-        }
-        return Block(bytes, size);
+        return v?.Value is byte[] single ? new[] { single } : v?.Value as byte[][];
     }
 
     internal static bool CQbase_setStructArray(CQbase* qb, short attId, int count) =>
@@ -799,18 +815,11 @@ internal static unsafe partial class SafeNativeMethods
         return db.Ok();
     }
 
-    internal static int CQbase_getStructArrayCount(CQbase* qb, short attId)
-    {
-        QbDatabase db = Db(qb);
-        QbValue v = db.Attribute(attId);
-        if (v != null && !(v.Value is byte[][]))
-            db.Fail(QbDatabase.ErrType);
-        return (v?.Value as byte[][])?.Length ?? -1;
-    }
+    internal static int CQbase_getStructArrayCount(CQbase* qb, short attId) => StructItems(Db(qb), attId)?.Length ?? -1;
 
     internal static void* CQbase_getStructArrayItem(CQbase* qb, short attId, int index, int size)
     {
-        byte[][] items = Db(qb).Attribute(attId)?.Value as byte[][];
+        byte[][] items = StructItems(Db(qb), attId);
         return items != null && index >= 0 && index < items.Length ? Block(items[index], size) : null;
     }
 

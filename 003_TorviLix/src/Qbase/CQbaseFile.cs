@@ -652,8 +652,9 @@ public class CQbaseFile : IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public unsafe bool setStr (Int16 attId, string str)
     {
-        if (NativeHandle != null && str != null) {
-            fixed (char* s = str) { return SafeNativeMethods.CQbase_setStr(NativeHandle, attId, s); }
+        // A null string is stored as an empty one.
+        if (NativeHandle != null) {
+            fixed (char* s = str ?? string.Empty) { return SafeNativeMethods.CQbase_setStr(NativeHandle, attId, s); }
         }
         return false;
     }

@@ -936,6 +936,79 @@ namespace Qdraw
 		}
 
 		/// <summary>
+		/// Sets the qmodel from a stream, read from its start.
+		/// </summary>
+		/// <param name="qm">The qmodel stream.</param>
+		/// <returns>
+		/// <c>true</c> if the stream held a model, <c>false</c> otherwise.
+		/// </returns>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool setQModel(ref MemoryStream qm)
+		{
+			CQ3dGeometry* pg;
+			pg= nativeGeomHandle;
+			if (pg != null && qm != null && qm.Length > 0) {
+				byte[] data= qm.ToArray();
+				fixed (byte* p= data) {
+					return Module1.SetGeometryModelStream(pg, p, data.Length);
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Sets the qmodel parameter set values ("key=value;..." text).
+		/// </summary>
+		/// <param name="prs">The parameter set values.</param>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool setQmodelParameterSetValues(string prs)
+		{
+			CQ3dGeometry* pg;
+			pg= nativeGeomHandle;
+			if (pg != null) {
+				fixed (char* p= prs ?? string.Empty) {
+					return Module1.SetGeometryParameterSetValues(pg, p);
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Gets the connection ports of the evaluated model. The array is resized to the number
+		/// of ports.
+		/// </summary>
+		/// <param name="ports">The ports.</param>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool getConnectionPorts(ref CQmdConnectionPort[] ports)
+		{
+			CQ3dGeometry* pg;
+			Qutil.CGmConnectionPointArray* cps;
+			pg= nativeGeomHandle;
+			cps= (pg != null) ? Module1.GetGeometryConnectionPoints(pg) : null;
+			int cnt= (cps != null) ? Module1.GetConnectionPointCount(cps) : 0;
+			if (ports == null) {
+				ports= new CQmdConnectionPort[cnt];
+			}
+			else {
+				Array.Resize(ref ports, cnt);
+			}
+			double* v= stackalloc double[13];
+			for (int i= 0; i<cnt; ++i) {
+				// id, position, direction, normal, shape, width, height
+				if (!Module1.GetGeometryConnectionPoint(cps, i, v)) {
+					return false;
+				}
+				ports[i]= new CQmdConnectionPort();
+				ports[i].setConnectionId((short)v[0]);
+				ports[i].setPosition(v[1], v[2], v[3]);
+				ports[i].setDirection(v[4], v[5], v[6]);
+				ports[i].setNormal(v[7], v[8], v[9]);
+				ports[i].setConnectionSize((short)v[10], (short)v[11], (short)v[12]);
+			}
+			return pg != null;
+		}
+
+		/// <summary>
 		/// Gets the qmodel parameter set values.
 		/// </summary>
 		/// <param name="prs">The prs.</param>

@@ -20,6 +20,19 @@ public class QpdSrv : IDisposable
     }
 
     /// <summary>
+    /// Initializes the server: runLocation is the folder the plug-in runs from, dataLocation and
+    /// userDataLocation the product-data and user-data folders (empty: the defaults).
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public static unsafe bool init(string runLocation, string dataLocation, string userDataLocation)
+    {
+        fixed (char* run = runLocation ?? string.Empty, data = dataLocation ?? string.Empty, user = userDataLocation ?? string.Empty)
+        {
+            return Module1.QpdSrvInit(run, data, user);
+        }
+    }
+
+    /// <summary>
     /// true if it's initialized
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
