@@ -10,6 +10,7 @@ namespace JalvoTor
         Insert = 0,             // Component was inserted with insert command
         Manual_update = 1,      // User requested update manually
         Replace_update = 2,     // User requested replace
-        Auto_update = 3
+        Auto_update = 3,
+        modifyAhuQuote = 4      // A hood quote was made or changed
     }
 }

@@ -8,6 +8,7 @@ namespace JalvoTor
         Production = 0,
         QA = 1,
         Development = 2,
-        Local = 3
+        Local = 3,
+        Highcharts = 4
     }   // enum TelemetryServer
 }   // namespace JalvoTor

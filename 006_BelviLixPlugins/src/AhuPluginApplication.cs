@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows;
 using BelviLix.Plugins.Models;
 using BelviLix.Plugins.Models.AHU;
+using BelviLix.Plugins.Common;
 using Action = JalvoTor.Action;
 
 namespace BelviLix.Plugins
@@ -141,12 +142,12 @@ namespace BelviLix.Plugins
             // individual ones.
             foreach (var magiAhuChild in magiAhu)
             {
-                magiAhuChild.Childs.ForEach(child => child.UpdateAction = UpdateActions.Overwrite);
+                magiAhuChild.Childs.ForEach(child => child.UpdateAction = UpdateActions.UpdateActionAuto);
             }
 
             foreach (var dbAhuChild in dbAhu)
             {
-                dbAhuChild.Childs.ForEach(child => child.UpdateAction = UpdateActions.Overwrite);
+                dbAhuChild.Childs.ForEach(child => child.UpdateAction = UpdateActions.UpdateActionAuto);
             }
 
             PluginAhu newSupplyAhu = null;
@@ -202,7 +203,7 @@ namespace BelviLix.Plugins
                 }
                 else
                 {
-                    origSupplyAhu.UpdateAction = UpdateActions.Overwrite;
+                    origSupplyAhu.UpdateAction = UpdateActions.UpdateActionAuto;
                 }
 
                 if (origExtractAhu.CopyConnectionSystems(newExtractAhu))
@@ -211,7 +212,7 @@ namespace BelviLix.Plugins
                 }
                 else
                 {
-                    origExtractAhu.UpdateAction = UpdateActions.Overwrite;
+                    origExtractAhu.UpdateAction = UpdateActions.UpdateActionAuto;
                 }
 
                 // The two units are linked to each other by id only when the dialog returns true.
@@ -345,8 +346,8 @@ namespace BelviLix.Plugins
             var newAirHandlingUnit = projectIn.Ahus[0];
             var magiAhu = projectOut.Ahus[0];
 
-            magiAhu.Childs.ForEach(child => child.UpdateAction = UpdateActions.Overwrite);
-            newAirHandlingUnit.Childs.ForEach(child => child.UpdateAction = UpdateActions.Overwrite);
+            magiAhu.Childs.ForEach(child => child.UpdateAction = UpdateActions.UpdateActionAuto);
+            newAirHandlingUnit.Childs.ForEach(child => child.UpdateAction = UpdateActions.UpdateActionAuto);
 
             var originalAhus = new List<PluginAhu>();
             originalAhus.Add(projectIn.Ahus[0]);
@@ -384,7 +385,7 @@ namespace BelviLix.Plugins
                 }
                 else
                 {
-                    magiAhu.UpdateAction = UpdateActions.Overwrite;
+                    magiAhu.UpdateAction = UpdateActions.UpdateActionAuto;
                 }
 
                 OpenUpdateDialog(originalAhus, projectOut, customerData);
@@ -415,31 +416,31 @@ namespace BelviLix.Plugins
             {
                 case UpdateActions.Create:
                     AddStatistics(
-                        Action.Install,
+                        Action.Insert,
                         product.ProductCode,
                         product.ProductCode,
                         product.GetPlatform(),
                         product.GetPlatformVersion());
                     break;
-                case UpdateActions.New:
+                case UpdateActions.UpdateActionReplace:
                     AddStatistics(
-                        Action.Replace,
+                        Action.Replace_update,
                         product.ProductCode,
                         product.ProductCode,
                         product.GetPlatform(),
                         product.GetPlatformVersion());
                     break;
-                case UpdateActions.Update:
+                case UpdateActions.UpdateActionManual:
                     AddStatistics(
-                        Action.UpdateExisting,
+                        Action.Manual_update,
                         product.ProductCode,
                         product.ProductCode,
                         product.GetPlatform(),
                         product.GetPlatformVersion());
                     break;
-                case UpdateActions.Overwrite:
+                case UpdateActions.UpdateActionAuto:
                     AddStatistics(
-                        Action.UpdateNew,
+                        Action.Auto_update,
                         product.ProductCode,
                         product.ProductCode,
                         product.GetPlatform(),

@@ -76,12 +76,12 @@ namespace BelviLix.Plugins
             // Actions not listed here are built but never queued.
             switch (action)
             {
-                case JalvoTor.Action.Install:
+                case JalvoTor.Action.Insert:
                     DBPluginStats.AddInsertStats(stats);
                     break;
-                case JalvoTor.Action.UpdateNew:
-                case JalvoTor.Action.UpdateExisting:
-                case JalvoTor.Action.Replace:
+                case JalvoTor.Action.Auto_update:
+                case JalvoTor.Action.Manual_update:
+                case JalvoTor.Action.Replace_update:
                     DBPluginStats.AddUpdateStats(stats);
                     break;
             }

@@ -107,7 +107,7 @@ namespace BelviLix.Plugins
             if (result)
             {
                 AddStatistics(
-                    Action.Install,
+                    Action.Insert,
                     product.ProductCode,
                     product.ProductCode,
                     product.GetPlatform(),

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 
-namespace BelviLix.Plugins.Models
+namespace BelviLix.Plugins
 {
     /// <summary>
     /// Where the plug-in is installed and its version: the folder and version of the plug-in's

@@ -14,7 +14,8 @@ namespace MagiTelemetry.Lib
         Production = 0,
         QA = 1,
         Development = 2,
-        Local = 3
+        Local = 3,
+        Highcharts = 4
     }
 
     public class TelemetryEvent

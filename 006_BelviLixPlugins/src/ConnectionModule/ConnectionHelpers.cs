@@ -95,7 +95,7 @@ namespace BelviLix.Plugins.ConnectionModule
             vm.SpecialName = specialName;
             vm.SpecialValue = specialValue;
 
-            if (mode == ConnectionMode.AddNew)
+            if (mode == ConnectionMode.Insert)
             {
                 vm.PostAction = "new";
             }

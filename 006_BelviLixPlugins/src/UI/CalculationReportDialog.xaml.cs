@@ -1,4 +1,4 @@
-using ShuntApplication;
+using static BelviLix.Plugins.UI.ShuntApplication;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,9 +1,7 @@
 using BelviLix.Plugins.Models;
 using BelviLix.Plugins.Models.Hood;
-using BelviLix.Plugins.Models.InformationProviders;
-using BelviLix.Plugins.Models.CustomerData;
-using BelviLix.Plugins.PluginStartupModel;
-using MagiDefines;
+using static BelviLix.Plugins.Models.CustomerData;
+using static MagiDefines;
 using System;
 using System.Collections.Generic;
 using System.Windows;

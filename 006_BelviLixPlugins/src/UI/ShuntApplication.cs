@@ -501,7 +501,7 @@ namespace BelviLix.Plugins.UI
             {
                 var repItem = new CalculationReportItem {ProductCode = shunt.ProductCode, UserCode = shunt.UserCode};
 
-                if (shunt.CalcStatus == (int)Shunt.CalculationStatusCodes.Calculated)
+                if (shunt.CalcStatus == (int)Shunt.CalcStatusValue.Success)
                 {
                     repItem.CalcStatus = "Success";
                     // IndexOf finds the first equal element, so the index matching relies on no
@@ -516,12 +516,12 @@ namespace BelviLix.Plugins.UI
                         repItem.OperType = "Unit replacement";
                     }
                 }
-                else if (shunt.CalcStatus == (int)Shunt.CalculationStatusCodes.FailedToCalculate)
+                else if (shunt.CalcStatus == (int)Shunt.CalcStatusValue.Error)
                 {
                     repItem.CalcStatus = "Error";
                     repItem.OperType = "Please run update command";
                 }
-                else if (shunt.CalcStatus == (int)Shunt.CalculationStatusCodes.CalculatedWithWarnings)
+                else if (shunt.CalcStatus == (int)Shunt.CalcStatusValue.Warning)
                 {
                     repItem.CalcStatus = "Warning";
                     if (shunt.ProductDataComparison(belviLixShuntListReport[recalcShuntListReport.IndexOf(shunt)]))

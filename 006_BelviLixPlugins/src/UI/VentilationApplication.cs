@@ -1,4 +1,3 @@
-using BelviLix.Plugins.Helpers;
 using BelviLix.Plugins.Models;
 using BelviLix.Plugins.Models.Spaces;
 using BelviLix.Plugins.Models.Ventilation;
@@ -136,7 +135,7 @@ namespace BelviLix.Plugins.UI
                 {
                     // Every instance returned by the design operation is new, so each is marked
                     // Add. PlaceDevices skips anything not marked Add.
-                    space.ProductInstances.ForEach(instance => instance.Operation = ProductInstance.OperationType.Add);
+                    space.ProductInstances.ForEach(instance => instance.Operation = ProductInstance.OperationType.Insert);
 
                     try
                     {
@@ -174,7 +173,7 @@ namespace BelviLix.Plugins.UI
             {
                 foreach (var product in space.ProductInstances)
                 {
-                    if(product.Operation != ProductInstance.OperationType.Add)
+                    if(product.Operation != ProductInstance.OperationType.Insert)
                     {
                         i++;
                         view.UpdateStatus(i);
@@ -237,11 +236,11 @@ namespace BelviLix.Plugins.UI
                         var device = ActiveSpaceProject.AirDevices.Find(d => d.ID == product.FamilyId);
                         switch (product.Operation)
                         {
-                            case ProductInstance.OperationType.Add:
+                            case ProductInstance.OperationType.Insert:
                                 
                                 spaceService.PlaceAirDevice(space, device, product, VentilationService);
                                 break;
-                            case ProductInstance.OperationType.Edited:
+                            case ProductInstance.OperationType.Update:
 
                                 // The original instance is always looked up in the first selected
                                 // space, whatever space is being iterated.
@@ -263,7 +262,7 @@ namespace BelviLix.Plugins.UI
                                 spaceService.DeleteDevice(space, product);
 
                                 break;
-                            case ProductInstance.OperationType.Refresh:
+                            case ProductInstance.OperationType.None:
                                 break;
                         }
                     }
@@ -297,11 +296,11 @@ namespace BelviLix.Plugins.UI
                 
                 if (existingProduct == null)
                 {
-                    product.Operation = ProductInstance.OperationType.Add;
+                    product.Operation = ProductInstance.OperationType.Insert;
                 }
                 else
                 {
-                    product.Operation = ProductInstance.OperationType.Edited;
+                    product.Operation = ProductInstance.OperationType.Update;
                     product.SystemId = existingProduct.SystemId;
                 }
             }

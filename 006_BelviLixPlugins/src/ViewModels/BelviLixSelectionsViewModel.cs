@@ -1,13 +1,13 @@
 using BelviLix.Plugins.Models.AHU;
-using BelviLix.Plugins.Models.CustomerData;
-using MagiDefines;
+using static BelviLix.Plugins.Models.CustomerData;
+using static MagiDefines;
 using BrivoLin.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using Utils;
+using static BelviLix.Plugins.Utils;
 
 namespace BelviLix.Plugins.ViewModels
 {
@@ -98,11 +98,11 @@ namespace BelviLix.Plugins.ViewModels
                 // a missing project system list.
                 return null;
             }
-            if (systemEWATypeID == EWA_SystemType.NOT_A_SYSTEM)
+            if (systemEWATypeID == EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE)
             {
                 // Undefined type: offers every project system except heating supply pipe systems,
                 // so the unit row lists ducts and any other non-heating systems.
-                return this.belviLixProjectSystems.FindAll(sys => sys.SystemTypeID != EWA_SystemType.SUPPLY_HEATING_V2);
+                return this.belviLixProjectSystems.FindAll(sys => sys.SystemTypeID != EWA_SystemType.EWA_SYSTEMTYPE_HEAT);
             }
             return this.belviLixProjectSystems.FindAll(sys => sys.SystemTypeID == systemEWATypeID);
         }
@@ -120,7 +120,7 @@ namespace BelviLix.Plugins.ViewModels
             // never for a component.
             if (pluginPlatform == PluginPlatform.AutoCAD)
             {
-                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, "Ahu system", string.Empty, GetBelviLixSystems(EWA_SystemType.NOT_A_SYSTEM), null, currentAhuOrComponent, !currentAhu.IsComponent && isEnabled, false, true));
+                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, "Ahu system", string.Empty, GetBelviLixSystems(EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE), null, currentAhuOrComponent, !currentAhu.IsComponent && isEnabled, false, true));
             }
             // Rows follow SortDuctConnections order; system types other than the four known names
             // add no row.
@@ -129,16 +129,16 @@ namespace BelviLix.Plugins.ViewModels
                 switch (ahuConnection.SystemType.ToLower())
                 {
                     case "outdoor":
-                        AddDuctSystem(pluginPlatform, ahuConnection.SystemDescription, CustomerSpecificData.ArrowRightOutdoor, EWA_SystemType.OUTDOOR_AIR_SUPPLY, new List<AhuConnection>() { ahuConnection });
+                        AddDuctSystem(pluginPlatform, ahuConnection.SystemDescription, CustomerSpecificData.ArrowRightOutdoor, EWA_SystemType.EWA_SUBSYSTEMTYPE_OUTDOOR, new List<AhuConnection>() { ahuConnection });
                         break;
                     case "supply":
-                        AddDuctSystem(pluginPlatform, ahuConnection.SystemDescription, CustomerSpecificData.ArrowRightSupply, EWA_SystemType.SUPPLY_AIR, new List<AhuConnection> { ahuConnection });
+                        AddDuctSystem(pluginPlatform, ahuConnection.SystemDescription, CustomerSpecificData.ArrowRightSupply, EWA_SystemType.EWA_SUBSYSTEMTYPE_SUPPLY, new List<AhuConnection> { ahuConnection });
                         break;
                     case "extract":
-                        AddDuctSystem(pluginPlatform, ahuConnection.SystemDescription, CustomerSpecificData.ArrowRightExtract, EWA_SystemType.EXTRACT_AIR, new List<AhuConnection> { ahuConnection });
+                        AddDuctSystem(pluginPlatform, ahuConnection.SystemDescription, CustomerSpecificData.ArrowRightExtract, EWA_SystemType.EWA_SUBSYSTEMTYPE_EXTRACT, new List<AhuConnection> { ahuConnection });
                         break;
                     case "exhaust":
-                        AddDuctSystem(pluginPlatform, ahuConnection.SystemDescription, CustomerSpecificData.ArrowRightExhaust, EWA_SystemType.EXHAUST_AIR_SYSTEM, new List<AhuConnection> { ahuConnection });
+                        AddDuctSystem(pluginPlatform, ahuConnection.SystemDescription, CustomerSpecificData.ArrowRightExhaust, EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST, new List<AhuConnection> { ahuConnection });
                         break;
                 }
             }
@@ -150,16 +150,16 @@ namespace BelviLix.Plugins.ViewModels
             {
                 switch (systemEWATypeID)
                 {
-                    case EWA_SystemType.OUTDOOR_AIR_SUPPLY:
+                    case EWA_SystemType.EWA_SUBSYSTEMTYPE_OUTDOOR:
                         systemDescription = "Outdoor system";
                         break;
-                    case EWA_SystemType.SUPPLY_AIR:
+                    case EWA_SystemType.EWA_SUBSYSTEMTYPE_SUPPLY:
                         systemDescription = "Supply system";
                         break;
-                    case EWA_SystemType.EXTRACT_AIR:
+                    case EWA_SystemType.EWA_SUBSYSTEMTYPE_EXTRACT:
                         systemDescription = "Extract system";
                         break;
-                    case EWA_SystemType.EXHAUST_AIR_SYSTEM:
+                    case EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST:
                         systemDescription = "Exhaust system";
                         break;
                 }
@@ -184,7 +184,7 @@ namespace BelviLix.Plugins.ViewModels
                 // null.
                 if (!linkablesystems.Exists(c => c.ID == ahuConnections[0].SystemID))
                 {
-                    BelviLixProjectSystem currentSystem = GetBelviLixSystems(EWA_SystemType.NOT_A_SYSTEM).Where(c => c.ID == ahuConnections[0].SystemID).FirstOrDefault();
+                    BelviLixProjectSystem currentSystem = GetBelviLixSystems(EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE).Where(c => c.ID == ahuConnections[0].SystemID).FirstOrDefault();
                     if (currentSystem != null)
                     {
                         linkablesystems.Add(currentSystem);
@@ -206,21 +206,21 @@ namespace BelviLix.Plugins.ViewModels
             {
                 // On AutoCAD a single heating row stands for supply, and the return rows below are
                 // Revit only.
-                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, pluginPlatform == PluginPlatform.Revit ? "Heating supply system" : "Heating system", "Resources/arrows_pink_cyan.png", GetBelviLixSystems(EWA_SystemType.SUPPLY_HEATING_V2, PipeSystemType.Heating), pipeHeatingSupplyConnections, currentAhuOrComponent, pipeHeatingSupplyConnections != null && pipeHeatingSupplyConnections.Count > 0 && isEnabled, false, false));
+                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, pluginPlatform == PluginPlatform.Revit ? "Heating supply system" : "Heating system", "Resources/arrows_pink_cyan.png", GetBelviLixSystems(EWA_SystemType.EWA_SYSTEMTYPE_HEAT, PipeSystemType.HEATING), pipeHeatingSupplyConnections, currentAhuOrComponent, pipeHeatingSupplyConnections != null && pipeHeatingSupplyConnections.Count > 0 && isEnabled, false, false));
             }
             if (pluginPlatform == PluginPlatform.Revit && pipeHeatingReturnConnections != null && pipeHeatingReturnConnections.Count > 0)
             {
-                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, "Heating return system", "Resources/arrows_pink_cyan.png", GetBelviLixSystems(EWA_SystemType.RETURN_HEATING_V2, PipeSystemType.Heating), pipeHeatingReturnConnections, currentAhuOrComponent, pipeHeatingReturnConnections != null && pipeHeatingReturnConnections.Count > 0 && isEnabled, false, false));
+                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, "Heating return system", "Resources/arrows_pink_cyan.png", GetBelviLixSystems(EWA_SystemType.EWA_SYSTEMTYPE_HEAT_RETURN, PipeSystemType.HEATING), pipeHeatingReturnConnections, currentAhuOrComponent, pipeHeatingReturnConnections != null && pipeHeatingReturnConnections.Count > 0 && isEnabled, false, false));
             }
 
             if (pipeCoolingSupplyConnections != null && pipeCoolingSupplyConnections.Count > 0)
             {
                 // The flag after isEnabled is true only for the cooling rows.
-                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, pluginPlatform == PluginPlatform.Revit ? "Cooling supply system" : "Cooling system", "Resources/arrows_pink_cyan.png", GetBelviLixSystems(EWA_SystemType.SUPPLY_HEATING_V2, PipeSystemType.Cooling), pipeCoolingSupplyConnections, currentAhuOrComponent, pipeCoolingSupplyConnections != null && pipeCoolingSupplyConnections.Count > 0 && isEnabled, true, false));
+                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, pluginPlatform == PluginPlatform.Revit ? "Cooling supply system" : "Cooling system", "Resources/arrows_pink_cyan.png", GetBelviLixSystems(EWA_SystemType.EWA_SYSTEMTYPE_HEAT, PipeSystemType.COOLING), pipeCoolingSupplyConnections, currentAhuOrComponent, pipeCoolingSupplyConnections != null && pipeCoolingSupplyConnections.Count > 0 && isEnabled, true, false));
             }
             if (pluginPlatform == PluginPlatform.Revit && pipeCoolingReturnConnections != null && pipeCoolingReturnConnections.Count > 0)
             {
-                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, "Cooling return system", "Resources/arrows_pink_cyan.png", GetBelviLixSystems(EWA_SystemType.RETURN_HEATING_V2, PipeSystemType.Cooling), pipeCoolingReturnConnections, currentAhuOrComponent, pipeCoolingReturnConnections != null && pipeCoolingReturnConnections.Count > 0 && isEnabled, true, false));
+                AhuSystems.Add(new SystemSelectionViewModel(pluginPlatform, "Cooling return system", "Resources/arrows_pink_cyan.png", GetBelviLixSystems(EWA_SystemType.EWA_SYSTEMTYPE_HEAT_RETURN, PipeSystemType.COOLING), pipeCoolingReturnConnections, currentAhuOrComponent, pipeCoolingReturnConnections != null && pipeCoolingReturnConnections.Count > 0 && isEnabled, true, false));
             }
         }
 
@@ -230,7 +230,7 @@ namespace BelviLix.Plugins.ViewModels
             {
                 return null;
             }
-            if (systemEWATypeID == EWA_SystemType.NOT_A_SYSTEM)
+            if (systemEWATypeID == EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE)
             {
                 return this.belviLixProjectSystems;
             }

@@ -55,14 +55,14 @@ namespace BelviLix.Plugins.ViewModels
                             // In update mode a unit or child is offered for install only when its
                             // UpdateAction is Update.
                             bool canInstall = false;
-                            if (ahu.UpdateAction == UpdateActions.Update)
+                            if (ahu.UpdateAction == UpdateActions.UpdateActionManual)
                             {
                                 canInstall = true;
                             }
                             AhusAndComponentsVM.Add(new InstallPluginAhuViewModel(pluginPlatform, ahu, belviLixProjectSystem, canInstall, mode));
                             foreach (PluginAhu child in ahu.Childs)
                             {
-                                AhusAndComponentsVM.Add(new InstallPluginAhuViewModel(pluginPlatform, child, belviLixProjectSystem, child.UpdateAction == UpdateActions.Update, mode));
+                                AhusAndComponentsVM.Add(new InstallPluginAhuViewModel(pluginPlatform, child, belviLixProjectSystem, child.UpdateAction == UpdateActions.UpdateActionManual, mode));
                             }
 
                             // This overrides the view-data rule set earlier, but only in update

@@ -233,7 +233,7 @@ namespace BelviLix.Plugins.ViewModels
         {
             if (!systems.Exists(mcv => mcv.ID == systemID))
             {
-                if (systemType == MagiDefines.EWA_SystemType.ST_UNDEF)
+                if (systemType == MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE)
                 {
                     if (systems.Count > 0)
                     {

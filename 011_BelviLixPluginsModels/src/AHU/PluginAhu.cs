@@ -95,6 +95,12 @@ namespace BelviLix.Plugins.Models.AHU
 		[DataMember]
 		public string Vendor { get; set; }
 
+		/// <summary>
+		/// The id of the unit that forms a pair with this one (supply and extract).
+		/// </summary>
+		[DataMember]
+		public string RelatedAhuId { get; set; }
+
 		[DataMember(Name = "Document")]
 		[XmlElement("Document")]
 		public DocumentProperties Documents { get; set; }
@@ -185,6 +191,11 @@ namespace BelviLix.Plugins.Models.AHU
 		public virtual void UpdateData(PluginAhu copyFrom)
 		{
 			
+		}
+
+		public void SetRelatedAhuId(PluginAhu relatedAhu)
+		{
+			RelatedAhuId = relatedAhu.ID;
 		}
 
 		/// <summary>

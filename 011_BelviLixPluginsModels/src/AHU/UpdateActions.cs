@@ -1,11 +1,11 @@
 namespace BelviLix.Plugins.Models.AHU
 {
     /// <summary>
-    /// What an update does to a unit or component; None shows no outcome.
+    /// What an update does to a unit or component; Create, a new unit, shows no outcome.
     /// </summary>
     public enum UpdateActions
     {
-        None = 0,
+        Create = 0,
         UpdateActionAuto,
         UpdateActionManual,
         UpdateActionReplace

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using BelviLix.Plugins.UI.ViewModels;
-using BelviLix.Plugins.Models.CustomerData;
+using static BelviLix.Plugins.Models.CustomerData;
 using BelviLix.Plugins.UI.Properties;
 
 namespace BelviLix.Plugins.UI.Ventilation
@@ -17,7 +17,7 @@ namespace BelviLix.Plugins.UI.Ventilation
             DataContext = viewModel;
             InitializeComponent();
             ProductList.ItemsSource = viewModel.ProductModels;
-            Title = CustomerSpecificData.ApplicationName + " - " + Resources.InsertProductsViewTitleText;
+            Title = CustomerSpecificData.ApplicationName + " - " + Properties.Resources.InsertProductsViewTitleText;
         }
 
         private void Insert_Click(object sender, RoutedEventArgs e)

@@ -19,8 +19,8 @@ namespace BelviLix.Plugins.UI.ViewModels
         {
             // Systems are split by type so each combobox lists only exhaust or only outdoor
             // systems.
-            ExhaustSystems = systems.FindAll(system => system.SystemTypeID == MagiDefines.EWA_SystemType.Exhaust);
-            OutdoorSystems = systems.FindAll(system => system.SystemTypeID == MagiDefines.EWA_SystemType.Outdoor);
+            ExhaustSystems = systems.FindAll(system => system.SystemTypeID == MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST);
+            OutdoorSystems = systems.FindAll(system => system.SystemTypeID == MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_OUTDOOR);
             DevicePackage = devicePackage;
             // A device without variants makes this throw; the exception is swallowed and the
             // package airflow stays unchanged.

@@ -194,20 +194,20 @@ namespace BelviLix.Plugins.UI.ViewModels
         {
             get
             {
-                var systemType = EWA_SystemType.UNDEFINED;
+                var systemType = EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE;
                 switch (Product.Class)
                 {
                     case "dSupplyType":
-                        systemType = EWA_SystemType.SUPPLY;
+                        systemType = EWA_SystemType.EWA_SUBSYSTEMTYPE_SUPPLY;
                         break;
                     case "dExtractType":
-                        systemType = EWA_SystemType.EXTRACT;
+                        systemType = EWA_SystemType.EWA_SUBSYSTEMTYPE_EXTRACT;
                         break;
                     case "dExhaustType":
-                        systemType = EWA_SystemType.EXHAUST;
+                        systemType = EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST;
                         break;
                     case "dOutdoorType":
-                        systemType = EWA_SystemType.OUTDOOR;
+                        systemType = EWA_SystemType.EWA_SUBSYSTEMTYPE_OUTDOOR;
                         break;
                     case "dFireDamperType":
                     case "dFlowDamperType":
@@ -215,13 +215,13 @@ namespace BelviLix.Plugins.UI.ViewModels
                             // Copied because Systems is one list shared by all rows. Adding the
                             // blank entry to it would change every row.
                             var result = new List<BelviLixProjectSystem>(Systems);
-                            result.Add(new BelviLixProjectSystem(string.Empty, string.Empty, EWA_SystemType.UNDEFINED, string.Empty));
+                            result.Add(new BelviLixProjectSystem(string.Empty, string.Empty, EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE, string.Empty));
                             return result;
                         }
                 }
 
                 var systemsByType = Systems.FindAll(sys => sys.SystemTypeID == systemType);
-                systemsByType.Add(new BelviLixProjectSystem(string.Empty, string.Empty, EWA_SystemType.UNDEFINED, string.Empty));
+                systemsByType.Add(new BelviLixProjectSystem(string.Empty, string.Empty, EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE, string.Empty));
 
                 // This getter has a side effect: with nothing chosen, it stores the first entry's
                 // ID. Damper classes return before this and get no default.
