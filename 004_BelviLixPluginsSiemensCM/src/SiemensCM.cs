@@ -125,7 +125,7 @@ namespace BelviLix.Plugins.Siemens.CM
 
                         if (result.Code == 0) // BelviLix & Siemens BelreNia unity: Result OK
                         {
-                            Models.Shunt.Shunt multiCADShunt = BelviLix.Plugins.Models.Shunt.Utils.DeepClone<Models.Shunt.Shunt>(belviLixShunts_[i]);
+                            Models.Shunt.Shunt multiCADShunt = BelviLix.Plugins.Utils.DeepClone<Models.Shunt.Shunt>(belviLixShunts_[i]);
                             multiCADShunt.ProductCode = result.Result.SiemensKod;
                             multiCADShunt.ProductID = result.Result.SiemensKod;
 
@@ -142,7 +142,7 @@ namespace BelviLix.Plugins.Siemens.CM
                                 case 2:
                                     multiCADShunt.CValve.DPMin_kPa = result.Result.dp_min;
                                     multiCADShunt.CValve.DPMax_kPa = result.Result.dp_max;
-                                    multiCADShunt.PrimCircuit.DrivingPressure_kPa = multiCADShunt.CValve.DPMin_kPa;
+                                    multiCADShunt.PrimCircuit.DrivingPressure_kPa = (double)multiCADShunt.CValve.DPMin_kPa;
                                     break;
                                 default:
                                     resCode = -1001;

@@ -19,5 +19,26 @@ public static class MagiDefines
         EWA_SYSTEMTYPE_HEAT = 5,
         EWA_SYSTEMTYPE_HEAT_RETURN = 6,
         EWA_SYSTEMTYPE_SEWER = 7,
+        SYSTEM_TYPE_WATER = 8,
+    }
+
+    /// <summary>
+    /// The part type define of the host plug-in for a product database class; EWAPART_CUSTOM
+    /// for a class it has no part type for.
+    /// </summary>
+    public static string GetTypeDefineByQPDClassName(string qpdClassName)
+    {
+        switch (qpdClassName)
+        {
+            case "dSupplyType": return "EWAPART_SUPPLYDEVICE";
+            case "dExtractType": return "EWAPART_EXTRACTDEVICE";
+            case "dExhaustType": return "EWAPART_EXHAUSTDEVICE";
+            case "dOutdoorType": return "EWAPART_OUTDOORDEVICE";
+            case "dSilencerType": return "EWAPART_SILENCER";
+            case "dFlowDamperType": return "EWAPART_FLOWDAMPER";
+            case "dFireDamperType": return "EWAPART_FIREDAMPER";
+            case "hShuntStationType": return "EWAPART_SHUNT";
+            default: return "EWAPART_CUSTOM";
+        }
     }
 }

@@ -52,6 +52,11 @@ namespace BelviLix.Plugins.Models.Device
         [XmlIgnore]
         public CustomerData CustomerData { get; set; }
 
+        /// <summary>
+        /// The part type the host plug-in shows for the device.
+        /// </summary>
+        public string MagiPartType { get; set; }
+
         [DataMember]
         public double Width { get; set; }
 

@@ -12,7 +12,7 @@ namespace BelviLix.Plugins.Models.Device
     /// </summary>
     [DataContract]
     [KnownType("GetKnownTypes")]
-    public class BelviLixDevice : BaseBelviLixDevice
+    public class BelviLixDevice : PluginDevice
     {
         public override bool Install()
         {
@@ -45,7 +45,7 @@ namespace BelviLix.Plugins.Models.Device
 
         new public static List<Type> GetKnownTypes()
         {
-            List<Type> knowTypes = BaseBelviLixDevice.GetKnownTypes();
+            List<Type> knowTypes = PluginDevice.GetKnownTypes();
             knowTypes.Add(typeof(BelviLixDevice));
             return knowTypes;
         }

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Media3D;
 using System.IO;
-using BelviLix.Plugins.Utils;
+using static BelviLix.Plugins.Utils;
 using System.Text;
 using System.Xml;
 using System.ComponentModel;
 using System.Xml.Linq;
 using System.Globalization;
-using MagiDefines = BelviLix.Plugins.Utils.Defines;
 
 namespace BelviLix.Plugins.AutoCAD.BL.Utils
 {
@@ -2025,9 +2024,9 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                 sys.Add(new BelviLixProjectSystem(
                     GetPartAttribute<string>("", "/project/" + systemName + "/system[" + i + "]/id"),
                     GetPartAttribute<string>("", "/project/" + systemName + "/system[" + i + "]/name"),
-                    (MagiDefines.EWA_SystemType)(systemName == "heating" ? MagiDefines.EWA_SystemType.SYSTEM_TYPE_HVAC_SECONDARYHW : systemName == "water" ? MagiDefines.EWA_SystemType.SYSTEM_TYPE_WATER : (MagiDefines.EWA_SystemType)GetPartAttribute<int>("", "/project/" + systemName + "/system[" + i + "]/type/id")),
+                    (MagiDefines.EWA_SystemType)(systemName == "heating" ? MagiDefines.EWA_SystemType.EWA_SYSTEMTYPE_HEAT : systemName == "water" ? MagiDefines.EWA_SystemType.SYSTEM_TYPE_WATER : (MagiDefines.EWA_SystemType)GetPartAttribute<int>("", "/project/" + systemName + "/system[" + i + "]/type/id")),
                     GetPartAttribute<string>("", "/project/" + systemName + "/system[" + i + "]/usercode"),
-                    (systemName == "heating" ? PipeSystemType.PIPING_HEATING_SECONDARY : PipeSystemType.PIPING_NORMAL_PRESSURE_WORKING),
+                    (systemName == "heating" ? PipeSystemType.HEATING : PipeSystemType.NONE),
                     supplyTemp,
                     returnTemp
                     ));

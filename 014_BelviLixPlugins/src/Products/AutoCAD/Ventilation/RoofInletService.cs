@@ -1,6 +1,6 @@
 using BelviLix.Plugins.AutoCAD.BL.Utils;
 using BelviLix.Plugins.Models;
-using BelviLix.Plugins.Models.CustomerData;
+using static BelviLix.Plugins.Models.CustomerData;
 using BelviLix.Plugins.Models.Ventilation;
 using BelviLix.Plugins.QPD;
 using System;
@@ -154,7 +154,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
 
                     List<double> attenuationValues = qpdManager.GetAttenuationAttribute();
                     string systemId = roofCowl.IncludesExhaustDevice ? roofCowl.ExhaustSystemID : roofCowl.OutdoorSystemID;
-                    int airDeviceSysType = roofCowl.IncludesExhaustDevice ? (int)MagiDefines.EWA_SystemType.EWA_EXHAUST : (int)MagiDefines.EWA_SystemType.EWA_OUTDOOR_AIR;
+                    int airDeviceSysType = roofCowl.IncludesExhaustDevice ? (int)MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST : (int)MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_OUTDOOR;
 
                     string stub1Handle = string.Empty, stub2Handle = string.Empty;
 
@@ -295,7 +295,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                         {
                             UpdateInletConnectionData(conn, hoodConnData, extraConnectionPosition, inletDirDrw, inletPos, INLET_OFFSET, flowReference, dpReference, shapeId);
 
-                            if (conn.SysType == MagiDefines.EWA_SystemType.EWA_EXHAUST)
+                            if (conn.SysType == MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST)
                                 stub1ConnList.Add(conn);
                             else
                                 stub2ConnList.Add(conn);
@@ -480,7 +480,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
             conn.SysType = DetermineSystemTypeForInletConnection(conn, cowlConnPos, outdoorConnPos);
             if (conn.Direction.Equals(new Vector3D(0, 0, 1)))
             {
-                if (conn.SysType == MagiDefines.EWA_SystemType.EWA_EXHAUST)
+                if (conn.SysType == MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST)
                     distance = new Vector3D(cowlConnPos.X - conn.Position.X, cowlConnPos.Y - conn.Position.Y, cowlConnPos.Z - inletDistance - conn.Position.Z);
                 else
                 {
@@ -504,11 +504,11 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
         {
             //Connection system type: get the closest system to exhaust default system: exhaust OR outdoor
             if (cowlOutdoorConnPos == null)
-                return MagiDefines.EWA_SystemType.EWA_EXHAUST;
+                return MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST;
 
             double distToOutdoorSys = ACADUtils.CalculateDistance(conn.Position, cowlOutdoorConnPos.Value);
             double distToExhaustSys = ACADUtils.CalculateDistance(conn.Position, cowlExhaustConnPos);
-            return distToOutdoorSys < distToExhaustSys ? MagiDefines.EWA_SystemType.EWA_OUTDOOR_AIR : MagiDefines.EWA_SystemType.EWA_EXHAUST;
+            return distToOutdoorSys < distToExhaustSys ? MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_OUTDOOR : MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST;
         }
     }
 }

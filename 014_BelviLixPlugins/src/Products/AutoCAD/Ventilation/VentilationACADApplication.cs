@@ -8,7 +8,6 @@ using BelviLix.Plugins.UI;
 using BelviLix.Plugins.AutoCAD.BL.Utils;
 
 //AutoCAD
-using Autodesk.AutoCAD.Windows;
 using Auto = Autodesk.AutoCAD.ApplicationServices;
 using AcCor = Autodesk.AutoCAD.Runtime;
 using AcGe = Autodesk.AutoCAD.Geometry;
@@ -17,10 +16,8 @@ using AcEd = Autodesk.AutoCAD.EditorInput;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using BelviLix.Plugins.QPD;
-using BelviLix.Plugins.Products.AutoCAD.Ventilation.UI;
 using System.Windows.Threading;
-using Autodesk.AutoCAD.PlottingServices;
-using BelviLix.Plugins.Models.CustomerData;
+using static BelviLix.Plugins.Models.CustomerData;
 
 namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
 {

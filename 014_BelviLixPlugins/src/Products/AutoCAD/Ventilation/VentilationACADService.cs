@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using BelviLix.Plugins.AutoCAD.BLInterfaces.Errors;
 using BelviLix.Plugins.QPD;
-using QPD2Object;
 using BelviLix.Plugins.Models;
 using System.Windows.Media.Media3D;
 using System.Windows;
@@ -283,6 +281,40 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
             }
 
            return null;
+        }
+
+        /// <summary>
+        /// The connections of a product model, evaluated from its qmodel and parameter values,
+        /// whose connection ids lie from minConnectionId to maxConnectionId; each gets the
+        /// system type of the product's class.
+        /// </summary>
+        public List<BelviLixConnectionStub> GetPartConnections(ref MemoryStream qmodelStream, string qmodelParams, string qpdClassName,
+            int minConnectionId, int maxConnectionId)
+        {
+            MagiDefines.EWA_SystemType systemType;
+            switch (qpdClassName)
+            {
+                case "dSupplyType": systemType = MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_SUPPLY; break;
+                case "dExtractType": systemType = MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_EXTRACT; break;
+                case "dExhaustType": systemType = MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_EXHAUST; break;
+                case "dOutdoorType": systemType = MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_OUTDOOR; break;
+                default: systemType = MagiDefines.EWA_SystemType.EWA_SUBSYSTEMTYPE_NONE; break;
+            }
+
+            return new QmodelService(ref qmodelStream, qmodelParams).GetConnectionPorts()
+                .Where(port => port.ID >= minConnectionId && port.ID <= maxConnectionId)
+                .Select(port => new BelviLixConnectionStub
+                {
+                    Position = port.Position,
+                    Direction = port.Direction,
+                    Normal = port.Normal,
+                    ShapeID = port.Shape,
+                    Diameter = port.Diameter,
+                    Width = port.Width,
+                    Height = port.Height,
+                    SysType = systemType,
+                })
+                .ToList();
         }
 
         #region Private methods
