@@ -18,7 +18,7 @@ namespace BelviLix.Tests
     [Collection("CAD host")]
     public class CadSideTests
     {
-        private static string AddLine(Document doc)
+        internal static string AddLine(Document doc)
         {
             using (Transaction tr = doc.TransactionManager.StartTransaction())
             {
