@@ -1,5 +1,5 @@
 using BelviLix.Plugins.CalteRia.ConnectionModule;
-using BelviLix.Plugins.Models.CustomerData;
+using static BelviLix.Plugins.Models.CustomerData;
 using BelviLix.Plugins.Models.Ventilation;
 using System;
 using System.Linq;

@@ -7,9 +7,10 @@
 //   mono Host.exe <plug-in.dll> [COMMAND [answer ...]]
 //
 // Under Mono, which has no WPF, a plug-in stops where it first reaches a WPF type, and the host
-// says so. The shunt and ventilation plug-ins stop in their constructors, which set
-// CustomerData (its system colours are WPF Colors); past those, a command stops where it opens
-// a WPF window or message box (the sizing page, the copy, view and report dialogs).
+// says so. The shunt and ventilation plug-ins stop in their constructors: they set
+// CustomerData, whose system colours are WPF Colors, and 013's connection module keeps its
+// page's window. Past those, a command stops where it opens a WPF window or message box (the
+// sizing pages, the copy, view, insert and report dialogs).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -32,8 +33,7 @@ namespace BelviLix.Examples
             Document document = Application.DocumentManager.MdiActiveDocument;
             try
             {
-                Type type = LoadableTypes(Assembly.LoadFrom(args[0]))
-                    .First(t => typeof(IExtensionApplication).IsAssignableFrom(t) && !t.IsAbstract);
+                Type type = LoadableTypes(Assembly.LoadFrom(args[0])).First(IsExtensionApplication);
                 var application = (IExtensionApplication)Activator.CreateInstance(type);
                 application.Initialize();
                 Console.WriteLine("Loaded " + type.FullName);
@@ -83,6 +83,18 @@ namespace BelviLix.Examples
             catch (ReflectionTypeLoadException e)
             {
                 return e.Types.Where(type => type != null).ToArray();
+            }
+        }
+
+        private static bool IsExtensionApplication(Type type)
+        {
+            try
+            {
+                return typeof(IExtensionApplication).IsAssignableFrom(type) && !type.IsAbstract;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
             }
         }
 

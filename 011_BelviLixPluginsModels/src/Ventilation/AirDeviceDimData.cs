@@ -68,4 +68,14 @@ namespace BelviLix.Plugins.Models.Ventilation
         [XmlElement("function")]
         public short Function { get; set; }
     }
+
+    /// <summary>
+    /// The values of AirDeviceDimData.Function for a device modelled with a static pressure drop,
+    /// below the host's dynamic pressure drop model (3).
+    /// </summary>
+    public static class FunctionType
+    {
+        public const short Supply = 1;
+        public const short Extract = 2;
+    }
 }

@@ -68,7 +68,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
             return MagiComUtils.GetMagiComUtilsInstance().GetVersion();      // Eg. 20140100
         }
 
-        private List<BelviLixProjectSystem> GetBelviLixSystemsWithName(string systemName)
+        protected List<BelviLixProjectSystem> GetBelviLixSystemsWithName(string systemName)
         {
             return MagiComUtils.GetMagiComUtilsInstance().GetSystems(systemName);
         }
