@@ -11,6 +11,16 @@ namespace BelviLix.Plugins.AutoCAD.BL
     public static class BelviLixMgr
     {
         /// <summary>
+        /// The handle of the one object the user picks, or null when nothing is picked.
+        /// </summary>
+        public static string SelectPart(string prompt)
+        {
+            SelectObjectsRetVal retVal = SelectObjectsRetVal.Cancelled;
+            List<string> handles = ACADUtils.SelectObjects(prompt, ref retVal, true).GetHandlesList();
+            return retVal == SelectObjectsRetVal.OK && handles.Count > 0 ? handles[0] : null;
+        }
+
+        /// <summary>
         /// Asks the user to pick a duct or bend: its shape, the size of its first connection,
         /// its sizing airflow and sound. Nothing picked (Esc) gives empty data, so the caller
         /// goes on without it; a pick that is not a BelviLix part is reported and also gives
@@ -19,15 +29,13 @@ namespace BelviLix.Plugins.AutoCAD.BL
         public static DuctData ReadDuctData(string applicationName, string prompt)
         {
             var ductData = new DuctData { Sounds_dB = string.Empty };
-            SelectObjectsRetVal retVal = SelectObjectsRetVal.Cancelled;
-            List<string> handles = ACADUtils.SelectObjects(prompt, ref retVal, true).GetHandlesList();
-            if (retVal != SelectObjectsRetVal.OK || handles.Count == 0)
+            string handle = SelectPart(prompt);
+            if (handle == null)
             {
                 return ductData;
             }
 
             MagiComUtils magiComUtils = MagiComUtils.GetMagiComUtilsInstance();
-            string handle = handles[0];
             if (string.IsNullOrEmpty(magiComUtils.GetPartAttribute<string>(handle, "/Part/Type/Define")))
             {
                 MessageBox.Show("The selected object is not a duct or a bend.", applicationName);

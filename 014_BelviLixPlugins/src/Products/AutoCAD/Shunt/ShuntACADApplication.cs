@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BelviLix.Plugins.AutoCAD.BL;
 using BelviLix.Plugins.AutoCAD.BL.Utils;
 using BelviLix.Plugins.UI;
 using Auto = Autodesk.AutoCAD.ApplicationServices;
@@ -60,7 +61,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Shunt
         public override List<string> PrimarySystemSelection(List<BelviLixProjectSystem> systems1, List<BelviLixProjectSystem> systems2)
         {
             var systemIds = new List<string>();
-            string pipe = ShuntACADService.SelectPart("Select a pipe of the primary circuit");
+            string pipe = BelviLixMgr.SelectPart("Select a pipe of the primary circuit");
             if (pipe != null)
             {
                 string systemId = MagiComUtils.GetMagiComUtilsInstance().GetPartAttribute<string>(pipe, "/Part/System/ID");

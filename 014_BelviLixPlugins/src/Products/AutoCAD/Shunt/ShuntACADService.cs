@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Media3D;
+using BelviLix.Plugins.AutoCAD.BL;
 using BelviLix.Plugins.AutoCAD.BL.Utils;
 using BelviLix.Plugins.Models.Shunt;
 using BelviLix.Plugins.QPD;
@@ -34,16 +35,6 @@ namespace BelviLix.Plugins.Products.AutoCAD.Shunt
         private string AppName => application.CustomerData.XRecordApplicationName;
 
         private static string Invariant(double value) => value.ToString(CultureInfo.InvariantCulture);
-
-        /// <summary>
-        /// The handle of the one object the user picks, or null when nothing is picked.
-        /// </summary>
-        internal static string SelectPart(string prompt)
-        {
-            SelectObjectsRetVal retVal = SelectObjectsRetVal.Cancelled;
-            List<string> handles = ACADUtils.SelectObjects(prompt, ref retVal, true).GetHandlesList();
-            return retVal == SelectObjectsRetVal.OK && handles.Count > 0 ? handles[0] : null;
-        }
 
         public override bool InsertShunt(Models.Shunt.Shunt shunt)
         {
@@ -115,7 +106,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Shunt
         /// </summary>
         public override SecondaryCircuit ReadSecCircuitPipeData(List<BelviLixProjectSystem> systems1, List<BelviLixProjectSystem> systems2)
         {
-            string pipe = SelectPart("Select the supply pipe of the secondary circuit");
+            string pipe = BelviLixMgr.SelectPart("Select the supply pipe of the secondary circuit");
             if (pipe == null)
             {
                 return null;
@@ -148,8 +139,8 @@ namespace BelviLix.Plugins.Products.AutoCAD.Shunt
         /// </summary>
         public override double? ReadPrimCircuitPipeData(List<BelviLixProjectSystem> systems)
         {
-            string supply = SelectPart("Select the outermost part of the primary supply pipe");
-            string returnPipe = supply == null ? null : SelectPart("Select the outermost part of the primary return pipe");
+            string supply = BelviLixMgr.SelectPart("Select the outermost part of the primary supply pipe");
+            string returnPipe = supply == null ? null : BelviLixMgr.SelectPart("Select the outermost part of the primary return pipe");
             if (returnPipe == null)
             {
                 return null;
@@ -163,7 +154,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Shunt
         /// </summary>
         public override Models.Shunt.Shunt ShuntSelection(string prompt)
         {
-            string handle = SelectPart(prompt);
+            string handle = BelviLixMgr.SelectPart(prompt);
             string shuntXml = handle == null ? null : XDataUtils.GetXrecord(handle, AppName, ShuntKey);
             if (string.IsNullOrEmpty(shuntXml))
             {
