@@ -28,6 +28,7 @@ namespace BelviLix.Tests
             CValve = new ControlValve { Type = (int)Valve.ValveType.Adjustable },
             PrimCircuit = new PrimaryCircuit { Flow_ls = primaryFlow, DrivingPressure_Pa = drivingPressure },
             SecCircuit = new SecondaryCircuit { Flow_ls = secondaryFlow, PressureDrop_pa = 5000 },
+            ProductInfo = { new ProductInfoItem { Item = "DN", Value = "25" }, new ProductInfoItem { Item = "Kvs", Value = "1" } },
         };
 
         [Fact]
@@ -50,6 +51,7 @@ namespace BelviLix.Tests
                 Assert.Equal(100 * Math.Pow(1.8 / 6.3, 2), sized.PrimCircuit.DrivingPressure_kPa, 4);
                 Assert.Equal("SIEMENS_EASYSHUNT_001", sized.QModelID);
                 Assert.Equal("L=620;W=160;H=440;D=32", sized.QModelParams);
+                Assert.Equal(new[] { "32", "6.3" }, sized.ProductInfo.Select(row => row.Value));
                 Assert.Equal(0, shunts[0].CValve.KVSMax);
 
                 Assert.Null(new SiemensCM().StartRecalculateOperation(new Version(1, 0), "Shunt", new Shunts { Unit(0, 20000, 0.8) }, ref code, ref message));
@@ -68,6 +70,7 @@ namespace BelviLix.Tests
             host.SetPartAtt("", "/project/heating/system[1]/id", "H2");
             host.SetPartAtt("", "/project/heating/system[1]/temp/supply", "45");
             host.SetPartAtt("", "/project/heating/system[1]/temp/return", "35");
+            host.SetPartAtt("", "/project/cooling/system[0]/id", "C1");
             Document doc = Application.DocumentManager.Add("");
             string pipe = CadSideTests.AddLine(doc), shuntPart = CadSideTests.AddLine(doc);
             host.SetPartAtt(pipe, "/Part/System/ID", "H1");

@@ -4,6 +4,9 @@ using BelviLix.Plugins.Products.AutoCAD;
 using BelviLix.Plugins.Products.AutoCAD.Ventilation;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 
 namespace BelviLix.Plugins.CalteRia.ConnectionModule
 {
@@ -32,6 +35,9 @@ namespace BelviLix.Plugins.CalteRia.ConnectionModule
             CustomerData.ApplicationName = AppName;
             // The sizing connection builds its page addresses on this one.
             CustomerData.WebApplicationUrl = WebApplicationUrl;
+            // The product database the package insert opens, and no application filter on its look-ups.
+            CustomerData.QpdDBFilename = Directory.GetFiles(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "*.qpd").FirstOrDefault();
+            CustomerData.QPDExcludeApplicationValue = string.Empty;
         }
 
         public Version PluginVersion { get; set; }

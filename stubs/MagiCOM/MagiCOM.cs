@@ -1,7 +1,8 @@
 // Stand-in for the building-services host plug-in's COM object (see README). It keeps in memory
 // what it is given: the attributes of parts and of the project (handle "") by path, the parts
-// it is asked to create (each request's XML becomes the part's attributes), binary variables,
-// and the product data added to the project; and it answers from them. Paths are compared
+// it is asked to create (each an entity of the active drawing of the CAD host stand-in, whose
+// request's XML becomes the part's attributes), binary variables, and the product data and duct
+// series added to the project; and it answers from them. Paths are compared
 // without case. A test or the example sets the version, whether the plug-in is loaded and the
 // handles the next part selections answer with.
 using System;
@@ -10,12 +11,13 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
 
 public class MagiCOM
 {
     private static readonly Dictionary<string, Dictionary<string, string>> parts = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
     private static readonly Dictionary<int, byte[]> binVariables = new Dictionary<int, byte[]>();
-    private static long lastHandle = 0x1000;
     private static string lastCall = string.Empty;
     private static string lastError = string.Empty;
 
@@ -138,7 +140,8 @@ public class MagiCOM
     public static byte[] BinVariable(int variable) => binVariables.TryGetValue(variable, out byte[] data) ? data : null;
 
     /// <summary>
-    /// Creates a part from the request: its elements below the root become its attributes
+    /// Creates a part, an entity of the active drawing with that entity's handle, from the
+    /// request: its elements below the root become its attributes
     /// (CreatePart/Part/Type/Define as /part/type/define; repeated elements get indexes).
     /// </summary>
     public int CreatePart(string xml, out string handle)
@@ -155,7 +158,20 @@ public class MagiCOM
     {
         lastCall = call;
         Requests.Add(new KeyValuePair<string, string>(call, xml));
-        handle = (++lastHandle).ToString("X", CultureInfo.InvariantCulture);
+        handle = null;
+        Document doc = Application.DocumentManager.MdiActiveDocument;
+        if (doc == null)
+            return Fail("No drawing is open");
+        using (Transaction tr = doc.TransactionManager.StartTransaction())
+        {
+            var blocks = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
+            var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+            var part = new Solid3d();
+            model.AppendEntity(part);
+            tr.AddNewlyCreatedDBObject(part, true);
+            tr.Commit();
+            handle = part.Handle.ToString();
+        }
         var attributes = Part(handle);
         foreach (XElement element in XElement.Parse(xml).Elements())
             Flatten(element, "/" + element.Name.LocalName, attributes);
@@ -191,14 +207,32 @@ public class MagiCOM
     }
 
     /// <summary>
-    /// Erases the parts the request lists (its PartList, space-separated).
+    /// Erases the parts the request lists (its PartList, space-separated) and their entities in
+    /// the active drawing; a handle that names no entity there is an error.
     /// </summary>
     public int ErasePart(string xml)
     {
         lastCall = "ErasePart";
         Requests.Add(new KeyValuePair<string, string>("ErasePart", xml));
-        foreach (string handle in XElement.Parse(xml).Descendants().Where(e => !e.HasElements).SelectMany(e => e.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)))
-            parts.Remove(handle);
+        Document doc = Application.DocumentManager.MdiActiveDocument;
+        if (doc == null)
+            return Fail("No drawing is open");
+        using (Transaction tr = doc.TransactionManager.StartTransaction())
+        {
+            foreach (string handle in XElement.Parse(xml).Descendants().Where(e => !e.HasElements).SelectMany(e => e.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+            {
+                parts.Remove(handle);
+                try
+                {
+                    tr.GetObject(doc.Database.GetObjectId(false, new Handle(Convert.ToInt64(handle, 16)), 0), OpenMode.ForWrite).Erase();
+                }
+                catch (Exception e)
+                {
+                    return Fail("Part " + handle + " is not in the drawing: " + e.Message);
+                }
+            }
+            tr.Commit();
+        }
         return 0;
     }
 
@@ -211,35 +245,60 @@ public class MagiCOM
     }
 
     /// <summary>
-    /// Adds product data to the project: an Add request for a class records the family
-    /// (Productfamilykey), its user code and the size given (Productkey) under
-    /// /project/qpdclass[class]/part[i].
+    /// Does what a product-data request asks: Add with a QPDClass and a Productfamilykey records
+    /// the family, its user code and the size given (Productkey) under
+    /// /project/qpdclass[class]/part[i]; Add with a Serie adds that series (ID) to the project's
+    /// duct series for a duct class (its name starts with d) and to its pipe series otherwise;
+    /// AddDuctSerieSize adds the Size (its Name) to the duct series of that ID. Any other request,
+    /// or one naming no such series, answers -1.
     /// </summary>
     public int ManageProductData(string xml)
     {
         lastCall = "ManageProductData";
         Requests.Add(new KeyValuePair<string, string>("ManageProductData", xml));
         XElement request = XElement.Parse(xml);
+        string function = (string)request.Element("Function")?.Element("Name");
         string className = (string)request.Element("QPDClass")?.Element("Name");
         string family = (string)request.Element("Productfamilykey");
-        if ((string)request.Element("Function")?.Element("Name") != "Add" || string.IsNullOrEmpty(className) || string.IsNullOrEmpty(family))
-            return 0;
+        string serie = (string)request.Element("Serie")?.Element("ID");
         var project = Part(string.Empty);
-        string classPath = "/project/qpdclass[" + className + "]/part";
-        int index = 0;
-        while (project.TryGetValue(classPath + "[" + index + "]/productkey", out string key) && !string.Equals(key, family, StringComparison.OrdinalIgnoreCase))
-            index++;
-        string partPath = classPath + "[" + index + "]";
-        project[partPath + "/productkey"] = family;
-        project[partPath + "/usercode"] = (string)request.Element("Usercode") ?? string.Empty;
-        string size = (string)request.Element("Productkey");
-        if (!string.IsNullOrEmpty(size))
+        if (function == "Add" && !string.IsNullOrEmpty(className) && !string.IsNullOrEmpty(family))
         {
-            int sizes = 0;
-            while (project.TryGetValue(partPath + "/size[" + sizes + "]/productkey", out string known) && known != size)
-                sizes++;
-            project[partPath + "/size[" + sizes + "]/productkey"] = size;
+            string partPath = Entry(project, "/project/qpdclass[" + className + "]/part", "productkey", family);
+            project[partPath + "/usercode"] = (string)request.Element("Usercode") ?? string.Empty;
+            string size = (string)request.Element("Productkey");
+            if (!string.IsNullOrEmpty(size))
+                Entry(project, partPath + "/size", "productkey", size);
+            return 0;
         }
-        return 0;
+        if (function == "Add" && !string.IsNullOrEmpty(className) && !string.IsNullOrEmpty(serie))
+        {
+            Entry(project, className.StartsWith("d") ? "/project/ductwork/ductserie" : "/project/piping/pipeserie", "ID", serie);
+            return 0;
+        }
+        string sizeName = (string)request.Element("Serie")?.Element("Size")?.Element("Name");
+        if (function == "AddDuctSerieSize" && !string.IsNullOrEmpty(sizeName))
+        {
+            int index = 0;
+            while (project.TryGetValue("/project/ductwork/ductserie[" + index + "]/ID", out string id) && id != serie)
+                index++;
+            if (!project.ContainsKey("/project/ductwork/ductserie[" + index + "]/ID"))
+                return -Fail("No duct series " + serie);
+            Entry(project, "/project/ductwork/ductserie[" + index + "]/size", "name", sizeName);
+            return 0;
+        }
+        return -Fail("Unknown product data request " + function);
+    }
+
+    /// <summary>
+    /// The path of the entry listPath[i] whose key holds value; a new entry when none does.
+    /// </summary>
+    private static string Entry(Dictionary<string, string> project, string listPath, string key, string value)
+    {
+        int index = 0;
+        while (project.TryGetValue(listPath + "[" + index + "]/" + key, out string known) && !string.Equals(known, value, StringComparison.OrdinalIgnoreCase))
+            index++;
+        project[listPath + "[" + index + "]/" + key] = value;
+        return listPath + "[" + index + "]";
     }
 }

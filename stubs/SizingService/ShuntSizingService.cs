@@ -90,8 +90,8 @@ namespace SizingService
                 new XElement(Ws + "pos", 0),
                 new XElement(Ws + "kvs_min", Text(kvsMin)),
                 new XElement(Ws + "product_info",
-                    new XElement(Ws + "row", new XElement(Ws + "Item", "DN"), new XElement(Ws + "Value", size)),
-                    new XElement(Ws + "row", new XElement(Ws + "Item", "Kvs"), new XElement(Ws + "Value", Text(kvs)))),
+                    new XElement(Ws + "row", new XAttribute("Item", "DN"), new XAttribute("Value", size)),
+                    new XElement(Ws + "row", new XAttribute("Item", "Kvs"), new XAttribute("Value", Text(kvs)))),
                 new XElement(Ws + "dp_min", Text(valvePressureDrop_kPa)),
                 new XElement(Ws + "dp_max", Text(Math.Max(valvePressureDrop_kPa, primaryPressureDrop / 1000))));
         }

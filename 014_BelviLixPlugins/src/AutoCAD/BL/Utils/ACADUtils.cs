@@ -69,7 +69,7 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
             }
         }
 
-        private static bool AcquirePoint3d(string text, out Point3d point)
+        internal static bool AcquirePoint3d(string text, out Point3d point)
         {
             try
             {

@@ -44,14 +44,13 @@ namespace BelviLix.Plugins.Products.AutoCAD.Shunt
         }
 
         /// <summary>
-        /// In AutoCAD the project's heating and cooling systems hold both supply and return, so
-        /// they all go to systems1 and systems2 stays empty.
+        /// In AutoCAD a project's heating system holds both supply and return, so the heating
+        /// systems go to systems1 and systems2 stays empty. Cooling systems are not offered: the
+        /// project's systems are read with their temperatures for heating only.
         /// </summary>
         public override void GetHeatingAndCoolingSystems(ref List<BelviLixProjectSystem> systems1, ref List<BelviLixProjectSystem> systems2)
         {
-            MagiComUtils magiComUtils = MagiComUtils.GetMagiComUtilsInstance();
-            systems1.AddRange(magiComUtils.GetSystems("heating"));
-            systems1.AddRange(magiComUtils.GetSystems("cooling"));
+            systems1.AddRange(MagiComUtils.GetMagiComUtilsInstance().GetSystems("heating"));
         }
 
         /// <summary>

@@ -38,8 +38,11 @@ namespace BelviLix.Plugins.Products.AutoCAD.Shunt
 
         public override bool InsertShunt(Models.Shunt.Shunt shunt)
         {
-            Point3D position = ACADUtils.AcquirePoint("Select insertion point of the shunt unit");
-            return CreateShuntPart(shunt, position, new Vector3D(1, 0, 0), new Vector3D(0, 0, 1)) != null;
+            if (!ACADUtils.AcquirePoint3d("Select insertion point of the shunt unit", out var point))
+            {
+                return false;
+            }
+            return CreateShuntPart(shunt, new Point3D(point.X, point.Y, point.Z), new Vector3D(1, 0, 0), new Vector3D(0, 0, 1)) != null;
         }
 
         /// <summary>
