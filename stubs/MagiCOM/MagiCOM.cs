@@ -264,41 +264,49 @@ public class MagiCOM
         var project = Part(string.Empty);
         if (function == "Add" && !string.IsNullOrEmpty(className) && !string.IsNullOrEmpty(family))
         {
-            string partPath = Entry(project, "/project/qpdclass[" + className + "]/part", "productkey", family);
+            string partPath = Entry(project, "/project/qpdclass[" + className + "]/part", "productkey", family, StringComparison.OrdinalIgnoreCase);
             project[partPath + "/usercode"] = (string)request.Element("Usercode") ?? string.Empty;
             string size = (string)request.Element("Productkey");
             if (!string.IsNullOrEmpty(size))
-                Entry(project, partPath + "/size", "productkey", size);
+                Entry(project, partPath + "/size", "productkey", size, StringComparison.Ordinal);
             return 0;
         }
         if (function == "Add" && !string.IsNullOrEmpty(className) && !string.IsNullOrEmpty(serie))
         {
-            Entry(project, className.StartsWith("d") ? "/project/ductwork/ductserie" : "/project/piping/pipeserie", "ID", serie);
+            Entry(project, className.StartsWith("d") ? "/project/ductwork/ductserie" : "/project/piping/pipeserie", "ID", serie, StringComparison.Ordinal);
             return 0;
         }
         string sizeName = (string)request.Element("Serie")?.Element("Size")?.Element("Name");
         if (function == "AddDuctSerieSize" && !string.IsNullOrEmpty(sizeName))
         {
-            int index = 0;
-            while (project.TryGetValue("/project/ductwork/ductserie[" + index + "]/ID", out string id) && id != serie)
-                index++;
-            if (!project.ContainsKey("/project/ductwork/ductserie[" + index + "]/ID"))
+            string seriePath = Find(project, "/project/ductwork/ductserie", "ID", serie, StringComparison.Ordinal);
+            if (!project.ContainsKey(seriePath + "/ID"))
                 return -Fail("No duct series " + serie);
-            Entry(project, "/project/ductwork/ductserie[" + index + "]/size", "name", sizeName);
+            Entry(project, seriePath + "/size", "name", sizeName, StringComparison.Ordinal);
             return 0;
         }
         return -Fail("Unknown product data request " + function);
     }
 
     /// <summary>
-    /// The path of the entry listPath[i] whose key holds value; a new entry when none does.
+    /// The path of the entry listPath[i] whose key holds value, or of the next free entry when
+    /// none does.
     /// </summary>
-    private static string Entry(Dictionary<string, string> project, string listPath, string key, string value)
+    private static string Find(Dictionary<string, string> project, string listPath, string key, string value, StringComparison comparison)
     {
         int index = 0;
-        while (project.TryGetValue(listPath + "[" + index + "]/" + key, out string known) && !string.Equals(known, value, StringComparison.OrdinalIgnoreCase))
+        while (project.TryGetValue(listPath + "[" + index + "]/" + key, out string known) && !string.Equals(known, value, comparison))
             index++;
-        project[listPath + "[" + index + "]/" + key] = value;
         return listPath + "[" + index + "]";
+    }
+
+    /// <summary>
+    /// The path of the entry listPath[i] whose key holds value; a new entry when none does.
+    /// </summary>
+    private static string Entry(Dictionary<string, string> project, string listPath, string key, string value, StringComparison comparison)
+    {
+        string path = Find(project, listPath, key, value, comparison);
+        project[path + "/" + key] = value;
+        return path;
     }
 }
