@@ -215,6 +215,7 @@ namespace BelviLix.Plugins.Siemens.CM
             // bring just the data from Siemens
             belviLixshunt_.CalcToolData = string.Empty;
             string input = SerializeObject(belviLixshunt_, calcToolData);
+            belviLixshunt_.CalcToolData = calcToolData;
             return inputString.ToString() + Uri.EscapeDataString(input);
         }
 
