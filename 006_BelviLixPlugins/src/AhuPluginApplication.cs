@@ -173,6 +173,13 @@ namespace BelviLix.Plugins
                 }
             }
 
+            if (newSupplyAhu == null || newExtractAhu == null || origSupplyAhu == null || origExtractAhu == null)
+            {
+                MessageBox.Show($"Update operation cancelled. Existing air handling units could not be paired with the selected supply and extract units.",
+                    customerData.GetApplicationNameVersion());
+                return;
+            }
+
             var originalAhus = new List<PluginAhu>();
             originalAhus.Add(newSupplyAhu);
             originalAhus.Add(newExtractAhu);
@@ -356,7 +363,7 @@ namespace BelviLix.Plugins
             // overwrite and the update dialog.
             if (projectOut.Ahus.Count == 1 && magiAhu.Compare(newAirHandlingUnit))
             {
-                newAirHandlingUnit.UpdateStaticData(magiAhu);
+                magiAhu.UpdateStaticData(newAirHandlingUnit);
                 newAirHandlingUnit.UpdateData(magiAhu);
                 newAirHandlingUnit.AutoUpdateComponents(magiAhu);
                 magiAhu.CopyConnectionSystems(newAirHandlingUnit);
