@@ -172,8 +172,7 @@ namespace BelviLix.Plugins.ConnectionModule
                     string toBeLoaded = string.Empty;
 #pragma warning restore CS0219 // Variable is assigned but its value is never used
 
-                    // The first file ending in .xml in the temp folder is taken, not necessarily
-                    // the one named after the session.
+                    // Only the file ending in .xml and named after this session is taken.
                     foreach (String prepFile in Directory.GetFiles(Path.GetDirectoryName(fileName)))
                     {
                         // Any download extension other than .xml suppresses the later drawing
@@ -183,7 +182,7 @@ namespace BelviLix.Plugins.ConnectionModule
                             invalidExtension = true;
                         }
 
-                        if (prepFile.ToLower().EndsWith(".xml"))
+                        if (prepFile.ToLower().EndsWith(".xml") && string.Equals(Path.GetFileNameWithoutExtension(prepFile), Path.GetFileNameWithoutExtension(fileName), StringComparison.OrdinalIgnoreCase))
                         {
                             toBeLoaded = prepFile;
                             break;
@@ -224,6 +223,11 @@ namespace BelviLix.Plugins.ConnectionModule
             }
 
             AhuProject acClone = AhuProject.DeserializeAhusAndComponents(vm.DownloadingResults, this.knownTypes);
+
+            if (acClone == null)
+            {
+                return null;
+            }
 
             if (acClone != null)
             {
@@ -388,7 +392,7 @@ namespace BelviLix.Plugins.ConnectionModule
                     device.UserCode = vm.UserCode;
                     // Keeps the replaced element and the shape of the first incoming device on
                     // every returned device.
-                    if (projectIn != null && projectIn.Devices != null && projectIn.Devices[0] != null)
+                    if (projectIn != null && projectIn.Devices != null && projectIn.Devices.Count > 0 && projectIn.Devices[0] != null)
                     {
                         device.ReplacableElement = projectIn.Devices[0].ReplacableElement;
                         device.Properties.SetPropertyValue<int>("Shape_ID", projectIn.Devices[0].Properties.GetPropertyValue<int>("Shape_ID"));
