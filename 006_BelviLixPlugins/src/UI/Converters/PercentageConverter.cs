@@ -12,8 +12,8 @@ namespace BelviLix.Plugins.UI.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Scales by the parameter, e.g. 800 and "0.25" give 200. Strings are parsed with the
-            // current thread culture.
-            return System.Convert.ToDouble(value) * System.Convert.ToDouble(parameter);
+            // binding culture.
+            return System.Convert.ToDouble(value, culture) * System.Convert.ToDouble(parameter, culture);
         }
 
         /// <summary>
