@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Globalization;
 
 namespace BelviLix.Plugins.UI
 {
@@ -27,8 +28,8 @@ namespace BelviLix.Plugins.UI
             userCodeOK = true;
 
             // Setting Text raises AirFlowTextBox_TextChanged, so the flag below is recomputed;
-            // e.g. 12.34 shows as "12.3".
-            AirFlowTextBox.Text = AirFlow.ToString("0.0");
+            // e.g. 12.34 shows as "12.34" and 12 as "12.0".
+            AirFlowTextBox.Text = AirFlow.ToString("0.0###");
             if (AirFlow > 0.0f)
             {
                 airFlowOK = true;
@@ -101,9 +102,9 @@ namespace BelviLix.Plugins.UI
         private void ExitDialogWithOK()
         {
             UserCode = UserCodeTextBox.Text;
-            // decimal.Parse follows the current culture like the float.TryParse check; text that
-            // passes the float check but not decimal, such as "1e3", throws here.
-            var airFlow = decimal.Parse(AirFlowTextBox.Text);
+            // decimal.Parse follows the current culture and accepts the same number styles as the
+            // float.TryParse check, so text that enables OK, such as "1e3", parses here.
+            var airFlow = decimal.Parse(AirFlowTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands);
             // Rounds to 4 decimals before converting to float; e.g. 2.123456 becomes 2.1235.
             AirFlow = (float)Math.Round(airFlow, 4);
             DialogResult = true;
