@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Globalization;
 
 namespace BelviLix.Plugins.UI
 {
@@ -26,7 +27,7 @@ namespace BelviLix.Plugins.UI
             // assignment is made here.
             OffsetTextBox.Text = Offset.ToString("0.0");
 
-            AirFlowTextBox.Text = AirFlow.ToString("0.0");
+            AirFlowTextBox.Text = AirFlow.ToString("0.0###");
 
 
             // A non-positive starting air flow leaves OK disabled until a positive value is typed.
@@ -127,11 +128,11 @@ namespace BelviLix.Plugins.UI
 
         private void ExitDialogWithOK()
         {
-            // Offset is rounded to 1 decimal; e.g. 2.46 becomes 2.5. Parsing throws on text the
-            // float check accepted but decimal does not.
-            var offset = decimal.Parse(OffsetTextBox.Text);
+            // Offset is rounded to 1 decimal; e.g. 2.46 becomes 2.5. Parsing accepts the same
+            // number styles as the float check.
+            var offset = decimal.Parse(OffsetTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands);
             Offset = (float)Math.Round(offset, 1);
-            var airFlow = decimal.Parse(AirFlowTextBox.Text);
+            var airFlow = decimal.Parse(AirFlowTextBox.Text, NumberStyles.Float | NumberStyles.AllowThousands);
             // Air flow keeps 4 decimals, as in InsertDialog.
             AirFlow = (float)Math.Round(airFlow, 4);
             DialogResult = true;
