@@ -1,6 +1,7 @@
 namespace BelviLix.Plugins.ViewModels
 {
     using System;
+    using System.Globalization;
     using System.Net;
     using System.Text;
     using System.Threading;
@@ -133,10 +134,10 @@ namespace BelviLix.Plugins.ViewModels
                         int intValue = 0;
                         // A value that parses as float is sent in its reformatted float form, so
                         // the int branch is reached only when float parsing fails.
-                        if (float.TryParse(val, out tmpVal))
+                        if (float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out tmpVal))
                         {
 
-                            result = AddPostDataItem(result, SoundValAddr[i++], tmpVal.ToString());
+                            result = AddPostDataItem(result, SoundValAddr[i++], tmpVal.ToString(CultureInfo.InvariantCulture));
                         }
                         else if (int.TryParse(val, out intValue))
                         {
@@ -233,6 +234,7 @@ namespace BelviLix.Plugins.ViewModels
                     }
                     catch (Exception)
                     {
+                        this.downloadingResults = string.Empty;
                     }
                 }
             }
