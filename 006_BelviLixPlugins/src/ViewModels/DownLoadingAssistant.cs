@@ -46,7 +46,13 @@ namespace BelviLix.Plugins.ViewModels
                     if (!string.IsNullOrEmpty(ahu.DxfFileName))
                     {
                         downloadables.Add(ahu.DxfFileName);
-                        ahu.Childs.ForEach(child => downloadables.Add(child.DxfFileName));
+                        ahu.Childs.ForEach(child =>
+                            {
+                                if (!string.IsNullOrEmpty(child.DxfFileName))
+                                {
+                                    downloadables.Add(child.DxfFileName);
+                                }
+                            });
                     }
                 }
             );
