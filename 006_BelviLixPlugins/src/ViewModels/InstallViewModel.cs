@@ -73,8 +73,8 @@ namespace BelviLix.Plugins.ViewModels
                             // Default values
                             AhusAndComponentsVM.Add(new InstallPluginAhuViewModel(pluginPlatform, ahu, belviLixProjectSystem, true, mode, project.SelectedAhuID));
                             // Child heights are set from the first connection's system type; a
-                            // child with no connections throws here.
-                            ahu.Childs.ForEach(child => child.InstallationHeight_mm = ahu.GetDefaultInstallationHeight(child.Connections.FirstOrDefault().SystemType));
+                            // child with no connections gets 0, as for an unknown system type.
+                            ahu.Childs.ForEach(child => child.InstallationHeight_mm = ahu.GetDefaultInstallationHeight(child.Connections.FirstOrDefault()?.SystemType));
                             ahu.Childs.ForEach(child =>
                             {
                                 AhusAndComponentsVM.Add(new InstallPluginAhuViewModel(pluginPlatform, child, belviLixProjectSystem, false, mode));
