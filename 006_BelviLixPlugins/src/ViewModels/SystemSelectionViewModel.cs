@@ -36,6 +36,8 @@ namespace BelviLix.Plugins.ViewModels
 
             connections = ahuConnections;
             this.ahu = ahu;
+            // Check if ahus or component connections are cooling connections
+            this.isCooling = isCooling;
             IsEnabled = isEnabled;
             IsAhusSystem = isAhusSystem;
             // With no project systems the selector is always disabled.
@@ -57,9 +59,6 @@ namespace BelviLix.Plugins.ViewModels
                     BelviLixSystem = systems.Find(sys => sys.ID == "-1");
                 }
             }
-
-            // Check if ahus or component connections are cooling connections
-            this.isCooling = isCooling;
 
             EnableConnections();
         }
@@ -105,10 +104,8 @@ namespace BelviLix.Plugins.ViewModels
                     // Duct choices spread to the components' connections of the same system type.
                     if (connections[0].ConnectionType.ToLower().Equals("duct"))
                     {
-                        // Find returns null for a value not in the list, and reading ID then
-                        // throws, so setting null fails here though SetConnectionSystem accepts
-                        // it.
-                        ahu.SetConnectionSystemToComponents(systems.Find(system => system.Equals(value)).ID, connections[0].SystemType);
+                        // A null choice is passed on as an empty ID, as SetConnectionSystem does.
+                        ahu.SetConnectionSystemToComponents(value == null ? string.Empty : systems.Find(system => system.Equals(value)).ID, connections[0].SystemType);
                     }
                     else if(pluginPlatform == PluginPlatform.AutoCAD)
                     {
@@ -126,7 +123,7 @@ namespace BelviLix.Plugins.ViewModels
                 }
                 else if (IsAhusSystem)
                 {
-                    ahu.SystemID =  systems.Find(system => system.Equals(value)).ID;
+                    ahu.SystemID =  value == null ? string.Empty : systems.Find(system => system.Equals(value)).ID;
                 }
             }
         }
