@@ -199,6 +199,7 @@ namespace BelviLix.Plugins.ViewModels
                 }
                 catch (Exception)
                 {
+                    DownloadingResults = string.Empty;
                     return;
                 }
             }
