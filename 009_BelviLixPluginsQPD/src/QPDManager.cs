@@ -80,9 +80,11 @@ namespace BelviLix.Plugins.QPD
                 // one at a time.
                 lock (ThreadLock)
                 {
-                    // The read lock covers the whole loop. It is released only after every module
-                    // is copied, and is not released if an exception leaves the block.
+                    // The read lock covers the whole loop. It is released after every module is
+                    // copied, or when an exception leaves the loop.
                     LockDatabaseForRead(ref sourceDatabase);
+                    try
+                    {
 
                     foreach (var module in hood.HoodModules)
                     {
@@ -149,8 +151,12 @@ namespace BelviLix.Plugins.QPD
                         }
                     }
 
-                    // Unlock source database
-                    UnlockDatabase(ref sourceDatabase);
+                    }
+                    finally
+                    {
+                        // Unlock source database
+                        UnlockDatabase(ref sourceDatabase);
+                    }
 
                     // Get database stream to be used in Adt model
                     hood.QpdMemoryStream = GetDatabaseStream(TempQpdFileName);
@@ -1268,7 +1274,10 @@ namespace BelviLix.Plugins.QPD
             {
                 if (dictProductClassCID.TryGetValue(className, out classId))
                 {
-                    FetchDatabaseRecord(ref qbaseSourceFile, searchCriteria, classId);
+                    if (!FetchDatabaseRecord(ref qbaseSourceFile, searchCriteria, classId))
+                    {
+                        throw new Exception("Product not found.");
+                    }
 
                     string id = string.Empty;
                     if (!qbaseSourceFile.getObjId(ref id))
