@@ -136,11 +136,11 @@ namespace BelviLix.PluginManager.PluginManagerLib
             }
             else
             {
-                if (plugin.CpuArchitecture.Equals("32-bit"))
+                if ("32-bit".Equals(plugin.CpuArchitecture))
                 {
                     hostBitCompability = true;
                 }
-                if (plugin.CpuArchitecture.Equals("All"))
+                if ("All".Equals(plugin.CpuArchitecture))
                 {
                     hostBitCompability = true;
                 }
@@ -166,9 +166,9 @@ namespace BelviLix.PluginManager.PluginManagerLib
                         }
                     }
 
-                    if (isTargetProgram)
+                    if (isTargetProgram && VersionMatch(version))
                     {
-                        updateCompability = VersionMatch(version);
+                        updateCompability = true;
                     }
                 }
             }
@@ -204,9 +204,9 @@ namespace BelviLix.PluginManager.PluginManagerLib
                         }
                     }
 
-                    if (isTargetProgram)
+                    if (isTargetProgram && VersionMatch(version))
                     {
-                        updateCompability = VersionMatch(version);
+                        updateCompability = true;
                     }
                 }
             }
