@@ -517,9 +517,13 @@ namespace BelviLix.PluginManager.PluginManagerLib
                     selectedVersionmajor = int.Parse(firstversion2);
                     selectedVersionminor = int.Parse(firstversion);
                 }
+                else
+                {
+                    int.TryParse(SelectedProgramVersion, out selectedVersionmajor);
+                }
             }
 
-            if (selectedVersionmajor == 0 || selectedVersionminor == 0)
+            if (selectedVersionmajor == 0)
             {
                 return false;
             }
