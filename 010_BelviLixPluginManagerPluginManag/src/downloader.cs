@@ -35,7 +35,7 @@ namespace BelviLix.PluginManager.PluginManagerLib
 					}
 
 				    FilePath = localFilepath;
-					client.DownloadFileAsync(new Uri(pack.URL), localFilepath);
+					client.DownloadFile(new Uri(pack.URL), localFilepath);
 
 					while (client.IsBusy)
 					{
