@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Media.Media3D;
@@ -101,13 +102,14 @@ namespace BelviLix.Plugins.Models.AHU
         {
             get
             {
-                return dimension1.ToString("r");
+                return dimension1.ToString("r", CultureInfo.InvariantCulture);
             }
             set
             {
-                // Parses with the current culture while the getter writes culture-invariant text,
-                // so a comma-decimal culture may read a saved value differently.
-                if (double.TryParse(value, out double new_dimension))
+                // Parses culture-invariant text as the getter writes it, falling back to the
+                // current culture for values saved in that culture.
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double new_dimension) ||
+                    double.TryParse(value, out new_dimension))
                 {
                     dimension1 = new_dimension;
                 }
@@ -120,11 +122,12 @@ namespace BelviLix.Plugins.Models.AHU
         {
             get
             {
-                return dimension2.ToString("r");
+                return dimension2.ToString("r", CultureInfo.InvariantCulture);
             }
             set
             {
-                if (double.TryParse(value, out double new_dimension))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double new_dimension) ||
+                    double.TryParse(value, out new_dimension))
                 {
                     dimension2 = new_dimension;
                 }
