@@ -415,9 +415,13 @@ namespace BelviLix.Plugins.Models.Shunt
         {
             if (CalcToolData.Contains("main_pump") || IsPr2TypeShunt())
             {
-                // When "main_pump" is missing, IndexOf returns -1 and the lookups below work on
-                // unrelated positions.
+                // When "main_pump" is missing, only a pr2 shunt gets here, and it counts as having
+                // no main pump.
                 int startIndex = CalcToolData.IndexOf("main_pump", StringComparison.InvariantCulture);
+                if (startIndex < 0)
+                {
+                    return true;
+                }
                 int startValue = CalcToolData.IndexOf(":", startIndex + "main_pump".Length, StringComparison.InvariantCulture);
                 int endValue = CalcToolData.IndexOf("\"", startValue + 1, StringComparison.InvariantCulture);
 
