@@ -7,8 +7,8 @@ namespace BelviLix.Plugins.Models.Shunt
     {
         /// <summary>
         /// Returns an UpdateStatus code and always sets message_, starting with the user code; any
-        /// exception, including a false result from UpdateShuntUnit, ends as Failure with " update
-        /// failed." appended.
+        /// exception, including a false result from UpdateShuntUnit or ReplaceShuntUnit, ends as
+        /// Failure with " update failed." appended.
         /// </summary>
         public int UpdateSingleShunt(Shunt belviLixShunt_, Shunt updatedShunt_, out string message_) 
         {
@@ -31,9 +31,10 @@ namespace BelviLix.Plugins.Models.Shunt
                 
                 else 
                 {
-                    // The return value of ReplaceShuntUnit is not checked here, so only an
-                    // exception turns a replacement into Failure.
-                    ReplaceShuntUnit(belviLixShunt_, updatedShunt_);
+                    // A false result from ReplaceShuntUnit, like an exception, turns a
+                    // replacement into Failure.
+                    if (!ReplaceShuntUnit(belviLixShunt_, updatedShunt_))
+                        throw new Exception();
                     message_ += " updated successfully.\r\n"
                                 + "Shunt unit geometry changed.\r\n"
                                 + "New unit is " + updatedShunt_.ProductCode + ".";
