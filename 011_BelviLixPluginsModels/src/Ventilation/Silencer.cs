@@ -7,7 +7,7 @@ namespace BelviLix.Plugins.Models.Ventilation
     /// <summary>
     /// Root element "silencer" lets a silencer be serialized alone, apart from any project list.
     /// </summary>
-    [XmlRoot(ElementName = "silencer", DataType = "string", IsNullable = true)]
+    [XmlRoot(ElementName = "silencer", IsNullable = true)]
     [System.Serializable]
     public class Silencer : AirDevice
     {
