@@ -81,7 +81,8 @@ namespace BrivoLin.Utils {
             }
 
             //case sensitive file names
-            return assemblies.Exists(a => a.GetName().Name == fileName);
+            return assemblies.Exists(a => a.GetName().Name == fileName
+                || (!a.IsDynamic && Path.GetFileName(a.Location) == fileName));
         }
     }
 }
