@@ -52,8 +52,8 @@ using BrivoLin.Views.Interfaces;
                 new PropertyMetadata(null, OnStringFilterSet));
 
         /// <summary>
-        /// Clearing the property to null also throws, because the null check makes no exception for
-        /// removal.
+        /// Clearing the property to null detaches the filter; the null check applies only to
+        /// non-null values.
         /// </summary>
         private static void OnStringFilterSet(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -61,6 +61,11 @@ using BrivoLin.Views.Interfaces;
             if (target == null)
             {
                 throw new InvalidOperationException("StringFilterControl attached property must be used with FrameworkElement.");
+            }
+
+            if (e.NewValue == null)
+            {
+                return;
             }
 
             IFilterControl<string> source = e.NewValue as IFilterControl<string>;
@@ -93,8 +98,8 @@ using BrivoLin.Views.Interfaces;
         {
             IFilterableVM<string> filterableVM = target.DataContext as IFilterableVM<string>;
             IFilterControl<string> fControl = sender as IFilterControl<string>;
-            // Silently ignored when the DataContext cannot be filtered.
-            if (filterableVM == null || fControl == null)
+            // Silently ignored when the DataContext cannot be filtered or this control is no longer attached.
+            if (filterableVM == null || fControl == null || !ReferenceEquals(GetStringFilterControl(target), source))
             {
                 return;
             }
