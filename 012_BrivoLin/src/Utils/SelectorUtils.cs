@@ -1,6 +1,8 @@
 namespace BrivoLin.Utils {
     using Interfaces;
+    using System;
     using System.ComponentModel;
+    using System.Runtime.CompilerServices;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
@@ -15,6 +17,9 @@ namespace BrivoLin.Utils {
             DependencyProperty.RegisterAttached("CurrentItemSynchronizationFix",
                 typeof(bool), typeof(SelectorUtils),
                 new PropertyMetadata(false, OnHandleCurrentItemSynchronization));
+
+        private static readonly ConditionalWeakTable<Selector, Tuple<EventHandler, SelectionChangedEventHandler>> AttachedHandlers =
+            new ConditionalWeakTable<Selector, Tuple<EventHandler, SelectionChangedEventHandler>>();
 
         public static bool GetCurrentItemSynchronizationFix(DependencyObject obj) {
             return (bool)obj.GetValue(CurrentItemSynchronizationFixProperty);
@@ -54,11 +59,14 @@ namespace BrivoLin.Utils {
             if (isSynchronized) {
                 TypeDescriptor.GetProperties(selector)["ItemsSource"].AddValueChanged(selector, itemsSourceChanged);
                 selector.SelectionChanged += selectionChanged;
-            } else {
-                // These are new delegate instances, not the ones added when the property was set
-                // true, so removal does not detach the earlier handlers.
-                TypeDescriptor.GetProperties(selector)["ItemsSource"].RemoveValueChanged(selector, itemsSourceChanged);
-                selector.SelectionChanged -= selectionChanged;
+                AttachedHandlers.Remove(selector);
+                AttachedHandlers.Add(selector, Tuple.Create(itemsSourceChanged, selectionChanged));
+            } else if (AttachedHandlers.TryGetValue(selector, out var handlers)) {
+                // The delegate instances added when the property was set true are looked up and
+                // removed, so the earlier handlers are detached.
+                TypeDescriptor.GetProperties(selector)["ItemsSource"].RemoveValueChanged(selector, handlers.Item1);
+                selector.SelectionChanged -= handlers.Item2;
+                AttachedHandlers.Remove(selector);
             }
         }
 
