@@ -193,12 +193,17 @@ namespace BrivoLin.ViewModels
           SetPropertyValue ( () => Value , value );
 
           // Update the String Representation
-          ValueString = ConvertToString (value);
+          string newText = ConvertToString (value);
+          bool textChanged = !string.Equals (ValueString , newText);
+          ValueString = newText;
           // Cleared after the text update in case that update left a conversion failure behind.
           invalidString = null;
 
-          // send event
-          SendValueChanged ();
+          // send event, unless the ValueString setter has already sent it
+          if (!textChanged)
+          {
+            SendValueChanged ();
+          }
         }
         finally
         {
