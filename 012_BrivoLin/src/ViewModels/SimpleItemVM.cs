@@ -374,17 +374,14 @@ namespace BrivoLin.ViewModels
         }
 
         /// <summary>
-        /// Hashing uses UniqueId first, then Id, to follow the same keys as Equals.
+        /// Equals may match items by either UniqueId or Id, so every item with either key set
+        /// shares one hash code; items with neither key use reference hashing.
         /// </summary>
         public override int GetHashCode()
         {
-            if (UniqueId != Guid.Empty)
+            if (UniqueId != Guid.Empty || Id != 0)
             {
-                return UniqueId.GetHashCode();
-            }
-            if (Id != 0)
-            {
-                return Id.GetHashCode();
+                return 0;
             }
             return base.GetHashCode();
         }
