@@ -185,8 +185,11 @@ namespace BrivoLin.ViewModels.Utils
 
             if (attribute.IsNested)
             {
-                // A null nested value throws a NullReferenceException on GetType before this
-                // check.
+                // A null nested value is left out of the snapshot, as restore skips null children.
+                if (val == null)
+                {
+                    return false;
+                }
                 if (!typeof(VMBase).IsAssignableFrom(val.GetType()))
                 {
                     string message = string.Format("Nested restorable property must be inherited from CRevVMBase (property: {0}).",
