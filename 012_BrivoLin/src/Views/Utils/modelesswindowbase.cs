@@ -101,9 +101,14 @@ namespace BrivoLin.Views.Utils
             if (CancelAction != null)
             {
                 CancelActionExecuted = true;
-                // If ConfirmOnCancel vetoes the close, CancelAction still runs because the window
-                // only stays open.
+                // If ConfirmOnCancel vetoes the close, the window stays open and CancelAction does
+                // not run yet.
                 Close();
+                if (IsVisible)
+                {
+                    CancelActionExecuted = false;
+                    return;
+                }
                 CancelAction(null);
             }
             else
