@@ -129,8 +129,8 @@ namespace BrivoLin.Views.Utils
 
             wnd.DataContext = vm;
 
-            // Only one modeless VM and id is tracked per manager, so opening a second modeless
-            // window replaces the first one's save target.
+            // The manager tracks the last modeless VM and id shown; each window's Closed handler
+            // sets its own VM and id again before saving.
             modelessVm = vm;
             modelessVmId = vmId;
 
@@ -149,7 +149,12 @@ namespace BrivoLin.Views.Utils
             // again adds a duplicate handler.
             wnd.Show();
 
-            wnd.Closed += ModelessWindowClosed;
+            wnd.Closed += (sender, e) =>
+            {
+                modelessVm = vm;
+                modelessVmId = vmId;
+                ModelessWindowClosed(sender, e);
+            };
         }
         public void ShowModelessWindow(Window wnd, WindowConfiguration conf)
         {
