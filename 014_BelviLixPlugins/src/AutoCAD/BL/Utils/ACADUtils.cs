@@ -317,7 +317,6 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                     {
                         try
                         {
-                            doc.LockDocument(); //Lock it
                             Autodesk.AutoCAD.DatabaseServices.BlockTable bt = trans.GetObject(doc.Database.BlockTableId, OpenMode.ForRead) as Autodesk.AutoCAD.DatabaseServices.BlockTable;
 
                             //Open the ModelSpace table for write
@@ -664,8 +663,6 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                     {
                         try
                         {
-                            doc.LockDocument(); //Lock it
-
                             Entity block_oid = (Entity)trans.GetObject(oid, OpenMode.ForWrite);
 
                             block_oid.Erase();
