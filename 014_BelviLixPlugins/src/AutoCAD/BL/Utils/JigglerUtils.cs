@@ -132,11 +132,12 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                         }
                         catch (System.Exception ex)
                         {
-                            // The loop does not end after an exception, so the drag prompts again
-                            // while the transaction has already been aborted.
+                            // The loop ends after an exception, because the transaction has
+                            // already been aborted.
                             tr.Abort();
                             result = JigglingResult.JigglingResultCancelled;
                             MessageBox.Show(ex.Message);
+                            break;
                         }
                     } while (!(jigger.IsPositionSelected && jigger.IsRotationSelected));
                 }
