@@ -73,9 +73,9 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
             }
             else
             {
-                // Every other type goes through ToString with the current culture. A double such
-                // as 1.5 can come out as "1,5" on a machine with a comma decimal separator.
-                rv = mc.SetPartAtt(_handle, _name, _value.ToString());
+                // Every other type is converted with the invariant culture, so a double such as
+                // 1.5 is always sent as "1.5".
+                rv = mc.SetPartAtt(_handle, _name, Convert.ToString(_value, CultureInfo.InvariantCulture));
             }
             return rv;
         }
@@ -1090,8 +1090,7 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
             xmlw.WriteEndElement();      //Normal
 
 
-            // This closes Normal's parent level, so Manifold is written as a child of Part.
-            xmlw.WriteEndElement();
+            // Manifold is written as a child of Part.
 
             // An enum value cast from -1 leaves out the secondary system element.
             if ((int)SecondarySystemTypeID != -1)
@@ -1217,9 +1216,9 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
             if (LDCoefficient != 0.0)
             {
                 xmlw.WriteStartElement("Bend");
-                // LDCoefficient is written with the current culture, not through NPVtoString like
+                // LDCoefficient is written with the invariant culture, not through NPVtoString like
                 // the other numbers.
-                xmlw.WriteElementString("LDCoefficient", LDCoefficient.ToString());
+                xmlw.WriteElementString("LDCoefficient", LDCoefficient.ToString(CultureInfo.InvariantCulture));
                 xmlw.WriteEndElement();
             }
 
@@ -1337,7 +1336,7 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
             if (LDCoefficient != 0.0)
             {
                 xmlw.WriteStartElement("Bend");
-                xmlw.WriteElementString("LDCoefficient", LDCoefficient.ToString());
+                xmlw.WriteElementString("LDCoefficient", LDCoefficient.ToString(CultureInfo.InvariantCulture));
                 xmlw.WriteEndElement();
             }
 
@@ -1693,15 +1692,15 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
             StringBuilder xmlsb = new StringBuilder();
             XmlWriter xmlw = XmlWriter.Create(xmlsb);
 
-            // The coordinates are formatted with the current culture, so a comma decimal separator
-            // could change the point list.
-            string x_1 = x1.ToString();
-            string y_1 = y1.ToString();
-            string z_1 = z1.ToString();
+            // The coordinates are formatted with the invariant culture, so the point list always
+            // uses '.' as its decimal separator.
+            string x_1 = x1.ToString(CultureInfo.InvariantCulture);
+            string y_1 = y1.ToString(CultureInfo.InvariantCulture);
+            string z_1 = z1.ToString(CultureInfo.InvariantCulture);
 
-            string x_2 = x2.ToString();
-            string y_2 = y2.ToString();
-            string z_2 = z2.ToString();
+            string x_2 = x2.ToString(CultureInfo.InvariantCulture);
+            string y_2 = y2.ToString(CultureInfo.InvariantCulture);
+            string z_2 = z2.ToString(CultureInfo.InvariantCulture);
 
             //---
             xmlw.WriteStartElement("SelectPart");
@@ -1787,6 +1786,8 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
             if ((qbase_stream != null) && (BinVariableSetData(iQPDVar, qbase_stream) != 0))
             {
                 new System.ArgumentException("Can't set qbase_stream data to binary variable " + mc.GetLastCallString());
+                BinVariableFree(iQPDVar);
+                return -1;
             }
 
             //---Symbol geometry is optional---
@@ -2209,16 +2210,21 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                     }
                 }
 
-                // The size loop below only runs when ProductSizeKey is empty, and its continue
-                // skips nothing, so the first part that matches the key and manufacturer wins.
-                if (string.IsNullOrEmpty(ProductSizeKey))
+                // When ProductSizeKey is given, a part is taken only if one of its sizes has that
+                // key.
+                if (string.IsNullOrEmpty(ProductSizeKey) == false)
                 {
                     int Count2 = GetPartAttribute<int>("", "Count(/Project/QPDClass[" + ClassName + "]/Part[" + i + "]/Size)", 0);
+                    bool sizeFound = false;
                     for (int j = 0; j < Count2; j++)
                     {
                         if (GetPartAttribute<string>("", "/Project/QPDClass[" + ClassName + "]/Part[" + i + "]/Size[" + j + "]/ProductKey") != ProductSizeKey)
                             continue;
+                        sizeFound = true;
+                        break;
                     }
+                    if (sizeFound == false)
+                        continue;
                 }
 
                 userCode = GetPartAttribute<string>("", "/Project/QPDClass[" + ClassName + "]/Part[" + i + "]/UserCode");
