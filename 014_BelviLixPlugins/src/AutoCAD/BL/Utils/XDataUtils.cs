@@ -213,7 +213,7 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                     Handle objhandle = new Handle(number);
                     ObjectId oid = db.GetObjectId(false, objhandle, 0);
 
-                    Entity ent = (Entity) tr.GetObject(oid, OpenMode.ForWrite);
+                    Entity ent = (Entity) tr.GetObject(oid, OpenMode.ForRead);
                     AddRegAppTableRecord(tr, doc.Database, appName);
                     ResultBuffer rb = new ResultBuffer(new TypedValue((Int32) DxfCode.ExtendedDataAsciiString,
                         appName));
