@@ -90,6 +90,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                     BelviLixConnectionStub stub2 = new BelviLixConnectionStub();
                     List<BelviLixConnectionStub> stub1ConnList = new List<BelviLixConnectionStub>();
                     List<BelviLixConnectionStub> stub2ConnList = new List<BelviLixConnectionStub>();
+                    List<BelviLixConnectionStub> sideConnList = new List<BelviLixConnectionStub>();
 
                     double flowReference = 0.0;
                     double dpReference = 0.0;
@@ -128,18 +129,20 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                                 // single-connection cowl these connections are not grouped and
                                 // only the full list is used.
                                 if (cowlConnectionCount == 2)
-                                {
-                                    double distToStub1 = ACADUtils.CalculateDistance(conn.Position, stub1.Position);
-                                    double distToStub2 = ACADUtils.CalculateDistance(conn.Position, stub2.Position);
-
-                                    if (distToStub1 < distToStub2)
-                                        stub1ConnList.Add(conn);
-                                    else
-                                        stub2ConnList.Add(conn);
-
-                                }
+                                    sideConnList.Add(conn);
 
                             }
+                        }
+
+                        foreach (BelviLixConnectionStub conn in sideConnList)
+                        {
+                            double distToStub1 = ACADUtils.CalculateDistance(conn.Position, stub1.Position);
+                            double distToStub2 = ACADUtils.CalculateDistance(conn.Position, stub2.Position);
+
+                            if (distToStub1 < distToStub2)
+                                stub1ConnList.Add(conn);
+                            else
+                                stub2ConnList.Add(conn);
                         }
                     }
 
@@ -171,15 +174,15 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                         stub2Handle = magiComUtils.CreateConnectionStub("Component", inletHandle, stub2ConnList, Convert.ToInt32(systemId), airDeviceSysType, string.Empty, 0.0, 0.0, Q_ref, DP_ref, 0.0, null, attenuationValues);
                         if (linkStubsToProduct)
                         {
-                            magiComUtils.LinkStubToProduct(stub1Handle, roofCowl.Inlet.ID, roofCowl.Inlet.ID, "AXW");
-                            magiComUtils.LinkStubToProduct(stub2Handle, roofCowl.Inlet.ID, roofCowl.Inlet.ID, "AXW");
+                            magiComUtils.LinkStubToProduct(stub1Handle, roofCowl.Inlet.ID, roofCowl.Inlet.Variant.ID, "AXW");
+                            magiComUtils.LinkStubToProduct(stub2Handle, roofCowl.Inlet.ID, roofCowl.Inlet.Variant.ID, "AXW");
                         }
                     }
                     else
                     {
                         stub1Handle = magiComUtils.CreateConnectionStub("Component", inletHandle, connectionStubList, Convert.ToInt32(systemId), airDeviceSysType, string.Empty, 0.0, 0.0, Q_ref, DP_ref, 0.0, null, attenuationValues);
                         if (linkStubsToProduct)
-                            magiComUtils.LinkStubToProduct(stub1Handle, roofCowl.Inlet.ID, roofCowl.Inlet.ID, "AXW");
+                            magiComUtils.LinkStubToProduct(stub1Handle, roofCowl.Inlet.ID, roofCowl.Inlet.Variant.ID, "AXW");
                     }
 
 
@@ -217,8 +220,8 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                                         roofCowl.IncludesExhaustDevice ? roofCowl.ExhaustSystemID : roofCowl.OutdoorSystemID,
                                         -1,
                                         cowlConnData.Direction, cowlConnData.Normal, defaultDuctSerie.ID,
-                                        false,
-                                        stub2.Width, stub2.Height,
+                                        stub2.ShapeID == 0,
+                                        stub2.ShapeID == 0 ? stub2.Diameter : stub2.Width, stub2.ShapeID == 0 ? 0 : stub2.Height,
                                         0, false);
 
                                     if (duct2Handle != string.Empty)
@@ -348,15 +351,15 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                         BelviLixConnectionStub stub1 = stub1ConnList.Find(conn => conn.Direction.Equals(new Vector3D(0, 0, 1)));
                         BelviLixConnectionStub stub2 = stub2ConnList.Find(conn => conn.Direction.Equals(new Vector3D(0, 0, 1)));
                         MagiProjDuctSerie defaultDuctSerie = null;
-                        if (GetSuitableDuctSerie(connectionStubList[0].ShapeID, connectionStubList[0].Height, connectionStubList[0].Width, ref defaultDuctSerie))
+                        if (GetSuitableDuctSerie(connectionStubList[0].ShapeID, connectionStubList[0].ShapeID == 0 ? connectionStubList[0].Diameter : connectionStubList[0].Width, connectionStubList[0].Height, ref defaultDuctSerie))
                         {
                             string duct1Handle = magiComUtils.CreateDuct(hoodHandle,
                             hoodConnData.Position, stub1Handle, stub1.Position,
                             roofCowl.ExhaustSystemID,
                             -1,
                             hoodConnData.Direction, hoodConnData.Normal, defaultDuctSerie.ID,
-                            false,
-                            stub1.Width, stub1.Height,
+                            stub1.ShapeID == 0,
+                            stub1.ShapeID == 0 ? stub1.Diameter : stub1.Width, stub1.ShapeID == 0 ? 0 : stub1.Height,
                             0, false);
 
                             string duct2Handle = magiComUtils.CreateDuct(extraConnectionHandle,
@@ -364,8 +367,8 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                                 roofCowl.OutdoorSystemID,
                                 -1,
                                 hoodConnData.Direction, hoodConnData.Normal, defaultDuctSerie.ID,
-                                false,
-                                stub2.Width, stub2.Height,
+                                stub2.ShapeID == 0,
+                                stub2.ShapeID == 0 ? stub2.Diameter : stub2.Width, stub2.ShapeID == 0 ? 0 : stub2.Height,
                                 0, false);
 
                             if (duct1Handle != string.Empty && duct2Handle != string.Empty)
