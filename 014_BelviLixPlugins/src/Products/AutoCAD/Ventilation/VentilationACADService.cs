@@ -167,11 +167,13 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
             // written.
             if (id == string.Empty)
             {
+                tempQPDManager.CloseDatabase();
                 throw new Exception("Product could not be found from database.");
             }
             string variantId = tempQPDManager.FindRecordIDWithProductCode(silencer.Variants[0].ProductCodes[0].Value, silencer.Class, true, "");
             if (variantId == string.Empty)
             {
+                tempQPDManager.CloseDatabase();
                 throw new Exception("Variant could not be found from database.");
             }
 
@@ -193,6 +195,8 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                                                                    silencer.Class,
                                                                    id);
             #endregion installation
+
+            tempQPDManager.CloseDatabase();   // Close QPD databases
 
             // Delete temporary database
             try
@@ -321,8 +325,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
 
         /// <summary>
         /// Looks up the device and its first variant by product code, adds them to the project and
-        /// creates the terminal device at HeightLevel. Any error is swallowed and leaves the return
-        /// value empty.
+        /// creates the terminal device at HeightLevel. Any error is passed on to the caller.
         /// </summary>
         private string CreateAirDevice(AirDevicePackage devicePackage, AirDevice airDevice, CustomerData customerData, ref string variantCode, string qpdExcludeApp = "")
         {
@@ -362,7 +365,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
                 magiComUtils.SetPartAttribute(deviceId, "/part/behavior/list/append", "131001");
                 #endregion Create device item
             }
-            catch (Exception) {}
+            catch (Exception) { throw; }
             return deviceId;
         }
 
