@@ -17,6 +17,9 @@ namespace BelviLix.Tests
     {
         public class PumpVM : VMBase
         {
+            [RestorableProperty(true)]
+            public PumpVM Spare { get; set; }
+
             [Required(ErrorMessage = "Name is required")]
             [RestorableProperty]
             public string Name

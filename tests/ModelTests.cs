@@ -98,6 +98,7 @@ namespace BelviLix.Tests
             Assert.True(shunt.IsControlAndBalancingValveShunt());
             shunt.CValve.Type = (int)Valve.ValveType.PressureIndependent;
             Assert.False(shunt.IsControlAndBalancingValveShunt());
+            Assert.True(new Shunt { Manufacturer = "Prema", ProductCode = "PRU-2-25", CalcToolData = "" }.IsPremaShuntWithoutMainPump());
         }
 
         private class RecordingShuntService : ShuntService
@@ -139,6 +140,7 @@ namespace BelviLix.Tests
             service.Succeeds = false;
             Assert.Equal(ShuntService.UpdateStatus.Failure, service.UpdateSingleShunt(Unit("C", "M1"), Unit("C", "M1"), out message));
             Assert.Equal("Shunt C update failed.", message);
+            Assert.Equal(ShuntService.UpdateStatus.Failure, service.UpdateSingleShunt(Unit("C", "M1"), Unit("C", "M2"), out message));
             service.Succeeds = true;
             service.Calls.Clear();
 

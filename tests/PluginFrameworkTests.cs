@@ -28,7 +28,17 @@ namespace BelviLix.Tests
             };
             Assert.Equal("M=new&AFS=1200&PDH=80&SID=S1&CID=MP" + version + "&X=Y", Encoding.UTF8.GetString(ahu.GetPostData()));
             var device = new DeviceWebApplicationViewModel("Plugin", true) { ShapeID = "0", Diameter_mm = "125", AirFlow_ls = "35", Sound_dB = "40 42.5" };
-            string devicePost = Encoding.UTF8.GetString(device.GetPostData());
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            string devicePost;
+            try
+            {
+                devicePost = Encoding.UTF8.GetString(device.GetPostData());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
             Assert.StartsWith("CON=0&DMM=125&AF=35&LW63=40&LW125=42.5", devicePost);
             Assert.Contains("CID=Revit" + version, devicePost);
 
@@ -41,6 +51,8 @@ namespace BelviLix.Tests
                 server.Add("S1.xml", "<Project><SFP>1</SFP></Project>");
                 Assert.True(ahu.Download.CanExecute(null));
                 Assert.Equal("<Project><SFP>1</SFP></Project>", ahu.DownloadingResults);
+                ahu.DownloadUri = server.BaseUrl + "S9.xml";
+                Assert.False(ahu.Download.CanExecute(null));
 
                 device.DownloadUri = server.BaseUrl + "S2.xml";
                 server.Add("S2.xml", "<Project />");

@@ -101,6 +101,8 @@ namespace BelviLix.Tests
                 Pack("{77777777-7777-7777-7777-777777777777}", "OtherDiscipline", disciplines: "<string>Sewerage</string>") +
                 Pack("{88888888-8888-8888-8888-888888888888}", "AllDisciplinesOnly", disciplines: "") +
                 Pack("{99999999-9999-9999-9999-999999999999}", "ThirtyTwoBit", arch: "32-bit") +
+                Pack("{aaaaaaaa-aaaa-aaaa-aaaa-aaaaaaaaaaaa}", "OneOfTwoRanges").Replace("</Programs>",
+                    "<ProgramVersion><ProgramName>mcaca</ProgramName><ProgramMinVersion>2021.1</ProgramMinVersion></ProgramVersion></Programs>") +
                 "</products></InstallPackArray>");
             var compare = new InstallPackCompare
             {
@@ -112,7 +114,7 @@ namespace BelviLix.Tests
 
             compare.CheckPlugins();
 
-            Assert.Equal(new[] { "New" }, compare.AvailablePlugins.Select(p => p.PluginName));
+            Assert.Equal(new[] { "New", "OneOfTwoRanges" }, compare.AvailablePlugins.Select(p => p.PluginName));
             Assert.Equal("{33333333-3333-3333-3333-333333333333}", compare.AvailablePlugins[0].Id);
             Assert.Equal(new[] { "Present" }, compare.InstalledPlugins.Select(p => p.PluginName));
             var updated = Assert.Single(compare.UpdatedPlugins);
@@ -163,6 +165,9 @@ namespace BelviLix.Tests
             Assert.Equal(new[] { "new.qpd" }, compare.FileReplacements.Keys);
             Assert.Equal(new[] { "extra.qpd" }, compare.FileNewOnes.Keys);
             Assert.Equal(new DateTime(2020, 1, 1), compare.InstalledFileDate("a.qpd"));
+            compare.SelectedProgramVersion = "2020.0";
+            compare.CompareUpdates();
+            Assert.Equal(new[] { "a.qpd" }, compare.FileUpdates.Keys);
 
             Assert.True(compare.DownloadUpdate(compare.FileReplacements["new.qpd"]));
             Assert.Equal("new database", File.ReadAllText(dir + "\\new.qpd"));
