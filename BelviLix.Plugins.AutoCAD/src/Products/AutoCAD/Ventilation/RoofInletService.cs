@@ -401,7 +401,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
         {
             string message = string.Empty;
             bool shouldAddSize = false;
-            serie = ventilationService.GetFirsMatchingtDuctSerie(ref message, ref shouldAddSize, shapeId, widthOrDiameter, height);
+            serie = ventilationService.GetFirstMatchingDuctSerie(ref message, ref shouldAddSize, shapeId, widthOrDiameter, height);
             if (serie == null)
             {
                 MessageBox.Show(message, CustomerSpecificData.GetApplicationNameVersion());

@@ -222,7 +222,7 @@ namespace BelviLix.Plugins.Products.AutoCAD.Ventilation
         /// "500x300". If there is no exact match, it falls back to any series with the same shape,
         /// sets sizeMissing, and returns null with errMsg set when nothing fits.
         /// </summary>
-        public MagiProjDuctSerie GetFirsMatchingtDuctSerie(ref string errMsg, ref bool sizeMissing, int shapeID, double dim1, double dim2 = 0)
+        public MagiProjDuctSerie GetFirstMatchingDuctSerie(ref string errMsg, ref bool sizeMissing, int shapeID, double dim1, double dim2 = 0)
         {
             string sizeName = string.Empty;
 
