@@ -142,10 +142,10 @@ namespace BelviLix.Plugins.UI
             var btn = MessageBoxButton.OK;
             var icon = MessageBoxImage.Information;
 
-            // Result code -1 means failure. Any other code is cast straight to a statistics
-            // action, so the service's codes must match the Action enum values.
+            // Any code other than Failure is cast straight to a statistics action, so the
+            // service's codes must match the Action enum values.
             var updateResCode = ShuntService.UpdateSingleShunt(belviLixShunt, customerShunt, out res);
-            if (updateResCode == -1)
+            if (updateResCode == ShuntService.UpdateStatus.Failure)
             {
                 icon = MessageBoxImage.Error;
             }
