@@ -113,15 +113,15 @@ namespace BelviLix.Plugins.ConnectionModule
 
             // The post data is sent as a query string; with no values the bare URL is used so no
             // trailing "?" is added.
-            string test = Encoding.UTF8.GetString(vm.GetPostData());
+            string postData = Encoding.UTF8.GetString(vm.GetPostData());
 
-            if (string.IsNullOrEmpty(test))
+            if (string.IsNullOrEmpty(postData))
             {
                 vm.Address = customerData.WebApplicationUrl;
             }
             else
             {
-                vm.Address = customerData.WebApplicationUrl + "?" + test;
+                vm.Address = customerData.WebApplicationUrl + "?" + postData;
             }
             vm.LogOutAddress = customerData.LogOutAddress;
 
@@ -327,15 +327,15 @@ namespace BelviLix.Plugins.ConnectionModule
             vm.SpecialName = specialName;
             vm.SpecialValue = specialValue;
 
-            string test = Encoding.UTF8.GetString(vm.GetPostData());
+            string postData = Encoding.UTF8.GetString(vm.GetPostData());
 
-            if (string.IsNullOrEmpty(test))
+            if (string.IsNullOrEmpty(postData))
             {
                 vm.Address = customerData.WebApplicationUrl;
             }
             else
             {
-                vm.Address = customerData.WebApplicationUrl + "?" + test;
+                vm.Address = customerData.WebApplicationUrl + "?" + postData;
             }
 
             vm.LogOutAddress = customerData.LogOutAddress;
