@@ -512,10 +512,10 @@ namespace BelviLix.PluginManager.PluginManagerLib
                 if (SelectedProgramVersion.Contains("."))
                 {
                     int dotPosition = SelectedProgramVersion.IndexOf(".");
-                    string firstversion = SelectedProgramVersion.Substring(dotPosition + 1);
-                    string firstversion2 = SelectedProgramVersion.Substring(0, dotPosition);
-                    selectedVersionmajor = int.Parse(firstversion2);
-                    selectedVersionminor = int.Parse(firstversion);
+                    string minorString = SelectedProgramVersion.Substring(dotPosition + 1);
+                    string majorString = SelectedProgramVersion.Substring(0, dotPosition);
+                    selectedVersionmajor = int.Parse(majorString);
+                    selectedVersionminor = int.Parse(minorString);
                 }
                 else
                 {
@@ -539,10 +539,10 @@ namespace BelviLix.PluginManager.PluginManagerLib
                     if (version.ProgramMinVersion.Contains("."))
                     {
                         int dotPosition = version.ProgramMinVersion.IndexOf(".");
-                        string firstversion = version.ProgramMinVersion.Substring(dotPosition + 1);
-                        string firstversion2 = version.ProgramMinVersion.Substring(0, dotPosition);
-                        int minMajor = int.Parse(firstversion2);
-                        int minMinor = int.Parse(firstversion);
+                        string minorString = version.ProgramMinVersion.Substring(dotPosition + 1);
+                        string majorString = version.ProgramMinVersion.Substring(0, dotPosition);
+                        int minMajor = int.Parse(majorString);
+                        int minMinor = int.Parse(minorString);
 
                         if (minMajor == selectedVersionmajor 			// major are equal 
                             && minMinor <= selectedVersionminor) 	// minor is same or lower
@@ -561,10 +561,10 @@ namespace BelviLix.PluginManager.PluginManagerLib
                     if (version.ProgramMaxVersion.Contains("."))
                     {
                         int dotPosition = version.ProgramMaxVersion.IndexOf(".");
-                        string firstversion = version.ProgramMaxVersion.Substring(dotPosition + 1);
-                        string firstversion2 = version.ProgramMaxVersion.Substring(0, dotPosition);
-                        int maxMajor = int.Parse(firstversion2);
-                        int maxMinor = int.Parse(firstversion);
+                        string minorString = version.ProgramMaxVersion.Substring(dotPosition + 1);
+                        string majorString = version.ProgramMaxVersion.Substring(0, dotPosition);
+                        int maxMajor = int.Parse(majorString);
+                        int maxMinor = int.Parse(minorString);
 
                         if (maxMajor == selectedVersionmajor  			// major are equal
                             && maxMinor < selectedVersionminor) 		// selected minor is higher than max
