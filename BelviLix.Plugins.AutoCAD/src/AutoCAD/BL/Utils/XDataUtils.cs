@@ -49,7 +49,7 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
 
                             for (int i = 1; i < (1 + xDataCount); i++)
                             {
-                                rb.Add(new TypedValue(1000,
+                                rb.Add(new TypedValue((Int32) DxfCode.ExtendedDataAsciiString,
                                     String.Format("{0}:{1}=\"{2}\"", stringName, i,
                                         stringValue.Substring(
                                             (i - 1) * xDataLength,
