@@ -37,10 +37,6 @@ namespace BelviLix.PluginManager.PluginManagerLib
 				    FilePath = localFilepath;
 					client.DownloadFile(new Uri(pack.URL), localFilepath);
 
-					while (client.IsBusy)
-					{
-					}
-
 					FileInfo downloadedFile = new FileInfo(localFilepath);
 					if (downloadedFile.Length != 0 && (pack.FileSize == 0 || downloadedFile.Length == pack.FileSize))
 					{
