@@ -229,22 +229,19 @@ namespace BelviLix.Plugins.ConnectionModule
                 return null;
             }
 
-            if (acClone != null)
+            // Connection systems are copied from the first incoming AHU, and every AHU and
+            // child gets the caller's customer data and vendor.
+            foreach (var ahu in acClone.Ahus)
             {
-                // Connection systems are copied from the first incoming AHU, and every AHU and
-                // child gets the caller's customer data and vendor.
-                foreach (var ahu in acClone.Ahus)
+                if (projectIn != null && projectIn.Ahus != null && projectIn.Ahus.Count > 0)
                 {
-                    if (projectIn != null && projectIn.Ahus != null && projectIn.Ahus.Count > 0)
-                    {
-                        ahu.CopyConnectionSystems(projectIn.Ahus[0]);
-                    }
-
-                    ahu.CustomerData = customerData;
-                    ahu.Childs.ForEach(child => child.CustomerData = customerData);
-
-                    ahu.Vendor = ahu.CustomerData.Customer;
+                    ahu.CopyConnectionSystems(projectIn.Ahus[0]);
                 }
+
+                ahu.CustomerData = customerData;
+                ahu.Childs.ForEach(child => child.CustomerData = customerData);
+
+                ahu.Vendor = ahu.CustomerData.Customer;
             }
 
             foreach (var autoAhu in acClone.Ahus)
