@@ -2218,10 +2218,11 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                     bool sizeFound = false;
                     for (int j = 0; j < Count2; j++)
                     {
-                        if (GetPartAttribute<string>("", "/Project/QPDClass[" + ClassName + "]/Part[" + i + "]/Size[" + j + "]/ProductKey") != ProductSizeKey)
-                            continue;
-                        sizeFound = true;
-                        break;
+                        if (GetPartAttribute<string>("", "/Project/QPDClass[" + ClassName + "]/Part[" + i + "]/Size[" + j + "]/ProductKey") == ProductSizeKey)
+                        {
+                            sizeFound = true;
+                            break;
+                        }
                     }
                     if (sizeFound == false)
                         continue;
