@@ -36,6 +36,9 @@ namespace BelviLix.Tests
                 set { SetPropertyValue(() => Speed, value); }
             }
 
+            [StringLength(4, ErrorMessage = "Code up to 4")]
+            public string Code { get; set; }
+
             public bool IsValid() => ValidateProperties();
         }
 
@@ -56,6 +59,9 @@ namespace BelviLix.Tests
             vm.Speed = 11;
             Assert.Equal("Speed 1 to 10", errors["Speed"]);
             Assert.False(vm.IsValid());
+            Assert.Equal(string.Empty, errors["Code"]);
+            vm.Code = "ABCDE";
+            Assert.Equal("Code up to 4", errors["Code"]);
 
             var state = new VMState(vm);
             vm.Name = "P2";

@@ -277,11 +277,9 @@ namespace BrivoLin.ViewModels
                     throw new ArgumentException("Invalid property name", propertyName);
                 }
 
-                // The getter's result is cached, so later reads of this name return the stored
-                // value rather than calling the getter again. A VM property's getter has already
-                // stored its default under this name, so the entry is set, not added.
+                // The getter is called on every read, so a plain CLR property is validated with
+                // its current value. A VM property's getter stores its default under this name.
                 val = descriptor.GetValue(this);
-                propertyValues[propertyName] = val;
             }
             return val;
         }
