@@ -32,13 +32,6 @@ namespace BrivoLin.Utils {
             DependencyProperty.RegisterAttached("SmartSelectionObserver", typeof(ISelectionObserverVM), typeof(ListBoxExtenders),
                 new PropertyMetadata(null, OnSmartSelectionObserverChanged));
 
-        /// <summary>
-        /// Keyed by Uid, so list boxes sharing a Uid, including the default empty one, share one
-        /// observer and the last set wins.
-        /// </summary>
-        private static readonly Dictionary<string, ISelectionObserverVM> Observers =
-            new Dictionary<string, ISelectionObserverVM>();
-
         public static bool GetMultiSelection(DependencyObject obj) {
             return (bool)obj.GetValue(MultiSelectionProperty);
         }
@@ -143,11 +136,10 @@ namespace BrivoLin.Utils {
             var listBox = d as ListBox;
             if (listBox == null) return;
             // Each non-null value adds another handler and nothing removes it, so replacing the
-            // observer adds a duplicate subscription; a null value leaves the old observer
-            // registered.
+            // observer adds a duplicate subscription; the handler tells the list box's current
+            // observer.
             if (e.NewValue is ISelectionObserverVM) {
                 listBox.SelectionChanged += HandleListBoxSelectionChanged;
-                Observers[listBox.Uid] = (ISelectionObserverVM)e.NewValue;
             }
         }
 
@@ -179,8 +171,8 @@ namespace BrivoLin.Utils {
         private static void HandleListBoxSelectionChanged(object sender, SelectionChangedEventArgs e) {
             var lb = sender as ListBox;
             if (lb == null) return;
-            if (Observers.ContainsKey(lb.Uid)) {
-                Observers[lb.Uid].SelectionHasChanged = true;
+            if (GetSelectionObserver(lb) != null) {
+                GetSelectionObserver(lb).SelectionHasChanged = true;
             }
         }
     }
