@@ -110,6 +110,9 @@ namespace BelviLix.Plugins.UI
             GetHeatingAndCoolingSystems(ref systems1, ref systems2);
             if (CheckSystemsExistence(systems1, systems2) == false) return;
 
+            // Refreshed first, so the balance check sees the circuits as the host has them now.
+            ShuntService.UpdateShuntData(ref belviLixShunt, systems1, systems2);
+
             if (!ShuntPrimaryCircuitBalanced(belviLixShunt) || !ShuntSecondaryCircuitBalanced(belviLixShunt))
             {
                 MessageBox.Show("Primary and secondary circuit must be balanced\r\nbefore updating a shunt unit.",
@@ -126,8 +129,6 @@ namespace BelviLix.Plugins.UI
                 if (primarySystemPressure_pa == null) return;
                 ShuntService.UpdateShuntPressureReq(ref belviLixShunt, primarySystemPressure_pa);
             }
-
-            ShuntService.UpdateShuntData(ref belviLixShunt, systems1, systems2);
 
             var customerShunt = ShuntConnModule.StartUpdateOperation(pluginVersion, CustomerData.ApplicationName, belviLixShunt);
             // if user cancelled
