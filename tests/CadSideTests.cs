@@ -42,6 +42,10 @@ namespace BelviLix.Tests
             XDataUtils.SetXData(handle, "BelviLixShunt", "data", shuntXml);
             Assert.Equal(shuntXml, XDataUtils.GetXData(handle, "BelviLixShunt", "data"));
             Assert.Equal(string.Empty, XDataUtils.GetXData(handle, "OtherApp", "data"));
+            XDataUtils.SetXData(handle, "BelviLixShunt", "calc", "ok");
+            XDataUtils.SetXData(handle, "BelviLixShunt", "calc", "new");
+            Assert.Equal(shuntXml, XDataUtils.GetXData(handle, "BelviLixShunt", "data"));
+            Assert.Equal("new", XDataUtils.GetXData(handle, "BelviLixShunt", "calc"));
             XDataUtils.RemoveXData(handle, "BelviLixShunt");
             Assert.Equal(string.Empty, XDataUtils.GetXData(handle, "BelviLixShunt", "data"));
 

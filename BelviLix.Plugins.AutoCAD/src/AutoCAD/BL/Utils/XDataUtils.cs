@@ -36,6 +36,16 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                             AddRegAppTableRecord(tr, db, appName);
 
                             ResultBuffer rb = new ResultBuffer(new TypedValue(1001, appName));
+                            // Assigning XData replaces all of the application's XData, so the
+                            // parts stored under other names are carried over.
+                            foreach (TypedValue stored in ent.GetXDataForApplication(appName)?.AsArray() ?? new TypedValue[0])
+                            {
+                                if (stored.TypeCode == (Int16) DxfCode.ExtendedDataAsciiString &&
+                                    ((string) stored.Value).IndexOf(stringName + ":") != 0)
+                                {
+                                    rb.Add(stored);
+                                }
+                            }
                             // Each part is written as name:i="chunk". The 2 covers the quotes and
                             // the 4 leaves room for the index digits, so for example a name of
                             // length 4 gives chunks of 32758 characters.
