@@ -38,12 +38,15 @@ namespace BelviLix.Plugins.AutoCAD.BL.Utils
                             ResultBuffer rb = new ResultBuffer(new TypedValue(1001, appName));
                             // Assigning XData replaces all of the application's XData, so the
                             // parts stored under other names are carried over.
-                            foreach (TypedValue stored in ent.GetXDataForApplication(appName)?.AsArray() ?? new TypedValue[0])
+                            using (ResultBuffer storedRb = ent.GetXDataForApplication(appName))
                             {
-                                if (stored.TypeCode == (Int16) DxfCode.ExtendedDataAsciiString &&
-                                    ((string) stored.Value).IndexOf(stringName + ":") != 0)
+                                foreach (TypedValue stored in storedRb?.AsArray() ?? new TypedValue[0])
                                 {
-                                    rb.Add(stored);
+                                    if (stored.TypeCode == (Int16) DxfCode.ExtendedDataAsciiString &&
+                                        ((string) stored.Value).IndexOf(stringName + ":") != 0)
+                                    {
+                                        rb.Add(stored);
+                                    }
                                 }
                             }
                             // Each part is written as name:i="chunk". The 2 covers the quotes and
