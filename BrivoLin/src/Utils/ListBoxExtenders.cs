@@ -1,6 +1,5 @@
 namespace BrivoLin.Utils {
     using System;
-    using System.Collections.Generic;
     using System.Linq;
     using System.Windows;
     using System.Windows.Controls;
@@ -171,8 +170,9 @@ namespace BrivoLin.Utils {
         private static void HandleListBoxSelectionChanged(object sender, SelectionChangedEventArgs e) {
             var lb = sender as ListBox;
             if (lb == null) return;
-            if (GetSelectionObserver(lb) != null) {
-                GetSelectionObserver(lb).SelectionHasChanged = true;
+            var observer = GetSelectionObserver(lb);
+            if (observer != null) {
+                observer.SelectionHasChanged = true;
             }
         }
     }
